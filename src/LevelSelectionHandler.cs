@@ -92,7 +92,7 @@ public class LevelSelectionHandler : MonoBehaviour {
         // Past the last level there is nothing to unlock.
         if (level < selectionGen.levels.Length && selectionGen.levelLocked[level]) {
             selectionGen.levelLocked[level] = false;
-            selectionGen.levelButtons[level].GetComponent<LevelUnlock>().Unlock();
+            selectionGen.levelButtons[level].GetComponent<UnlockAnimation>().Unlock();
         }
     }
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class EndlessScene {
+	public static void Build() {
+	}
+}

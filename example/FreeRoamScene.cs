@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class FreeRoamScene {
+	public static void Build() {
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class LevelScene {
+	public static void Build() {
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for NGUI's UILabel: a label's text and colour, drawn nowhere.
+using UnityEngine;
+
+public class UILabel : MonoBehaviour {
+	public string text;
+	public Color color = Color.white;
+}
