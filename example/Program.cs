@@ -66,11 +66,12 @@ public static class Program {
 	public static GameObject Find(string name) =>
 		GameObject.Find(name) ?? EngineHost.Objects().FirstOrDefault(g => g.name == name) ?? throw new ArgumentException("no object " + name);
 
-	// The screen: the menus open under the canvas and the texts that show.
+	// The screen: the menus open under the canvas (an empty fill shows nothing) and the texts that show.
 	static void Show() {
 		Console.WriteLine("-- screen at " + Time.time.ToString("F2") + " s, scene " + Application.loadedLevel);
 		foreach (GameObject go in EngineHost.Objects().Where(g => g.activeInHierarchy)) {
-			if (go.GetComponent<Image>() != null && go.transform.parent != null && go.transform.parent.name == "Canvas") Console.WriteLine("menu  " + go.name);
+			Image image = go.GetComponent<Image>();
+			if (image != null && image.fillAmount > 0 && go.transform.parent != null && go.transform.parent.name == "Canvas") Console.WriteLine("menu  " + go.name);
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.enabled && text.text != "") Console.WriteLine("text  " + go.name + ": " + text.text);
 			UILabel label = go.GetComponent<UILabel>();

@@ -219,6 +219,7 @@ public class GenerateLeaderboard : MonoBehaviour
         {
             GameObject tile = Instantiate(tileBase, Vector3.zero, Quaternion.identity, tileBase.transform.parent);
             tile.transform.localPosition = currentTilePosition;
+            tile.SetActive(true);
 
             Text text = null;
             foreach (Text t in tile.GetComponentsInChildren<Text>())
@@ -272,8 +273,6 @@ public class GenerateLeaderboard : MonoBehaviour
             tiles.Add(tile);
 
             currentTilePosition -= Vector3.up * tileSeperation;
-
-            tile.SetActive(true);
         }
         tileBase.SetActive(false);
 

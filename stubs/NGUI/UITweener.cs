@@ -12,7 +12,7 @@ public abstract class UITweener : MonoBehaviour {
 	}
 
 	// As in NGUI, the tweens ignore the time scale.
-	protected void Update () {
+	void Update () {
 		if (elapsed < 0f)
 			return;
 		elapsed += Time.unscaledDeltaTime;

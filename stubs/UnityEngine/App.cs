@@ -99,8 +99,9 @@ namespace UnityEngine {
 
 	public static class ScreenCapture {
 		// Nothing is drawn, so a capture is a blank image of the screen's size.
+		// The game names the file with Windows separators, which the engine takes on any system.
 		public static void CaptureScreenshot(string filename, int superSize) =>
-			File.WriteAllBytes(filename, CaptureScreenshotAsTexture(superSize).EncodeToPNG());
+			File.WriteAllBytes(filename.Replace('\\', Path.DirectorySeparatorChar), CaptureScreenshotAsTexture(superSize).EncodeToPNG());
 		public static Texture2D CaptureScreenshotAsTexture(int superSize) => new Texture2D(Screen.width * superSize, Screen.height * superSize);
 	}
 }

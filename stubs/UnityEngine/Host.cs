@@ -33,6 +33,12 @@ namespace UnityEngine {
 			Time.Reset();
 			Input.Reset();
 			Random.rng = new System.Random(1);
+			// The screen and the settings that the game changes start as a fresh launch has them.
+			Screen.SetResolution(1920, 1080, true);
+			QualitySettings.SetQualityLevel(0);
+			Application.targetFrameRate = -1;
+			AudioListener.pause = false;
+			RenderSettings.fog = false;
 			Application.persistentDataPath = dataFolder;
 			PlayerPrefs.Load();
 		}
@@ -109,15 +115,17 @@ namespace UnityEngine {
 		static IEnumerable<Behaviour> Running() =>
 			ActiveComponents<Behaviour>().Where(b => b.enabled && b.awoken && !b.destroyed && b.gameObject.activeInHierarchy);
 
+		// A behaviour activated after this frame's Start pass waits for its Start, next frame, before any update.
 		static void Phase(string name) {
-			foreach (Behaviour b in Running().ToList())
+			foreach (Behaviour b in Running().Where(b => b.started).ToList())
 				if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, name);
 		}
 
 		// One frame of the player loop.
 		public static void Frame() {
 			Time.Advance();
-			foreach (Behaviour b in Running().Where(b => !b.started).ToList()) { b.started = true; Call(b, "Start"); }
+			foreach (Behaviour b in Running().Where(b => !b.started).ToList())
+				if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
 			fixedAccumulator += Time.deltaTime;
 			inFixedUpdate = true;
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f) {

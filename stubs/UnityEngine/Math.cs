@@ -108,7 +108,8 @@ namespace UnityEngine {
 			}
 			set { this = Euler(value); }
 		}
-		static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
+		// As the engine does, an angle within 0.0001 rad below 0 stays as it is rather than becoming nearly 360.
+		static float Wrap(float a) { a %= 360; return a < -0.0001f * Mathf.Rad2Deg ? a + 360 : a; }
 
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;

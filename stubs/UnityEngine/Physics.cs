@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
 		protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);
 		// The box around the collider in world space.
-		public Bounds bounds {
+		public virtual Bounds bounds {
 			get {
 				Bounds local = LocalBounds;
 				Matrix4x4 m = transform.localToWorldMatrix;
@@ -31,7 +31,13 @@ namespace UnityEngine {
 
 	public class SphereCollider : Collider {
 		public float radius = 0.5f;
-		protected override Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one * radius * 2);
+		// A sphere's box does not turn with it; the radius grows with the largest scale.
+		public override Bounds bounds {
+			get {
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.position, Vector3.one * Math.Abs(radius) * 2 * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))));
+			}
+		}
 	}
 
 	public class MeshCollider : Collider {
@@ -156,6 +162,8 @@ namespace UnityEngine {
 			foreach (Collider c in Active()) {
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Bounds b = c.bounds;
+				// As in the engine, a ray does not hit a collider that it starts inside.
+				if (b.Contains(origin)) continue;
 				float near = 0, far = maxDistance;
 				int axis = -1;
 				bool miss = false;

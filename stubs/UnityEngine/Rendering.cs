@@ -39,9 +39,9 @@ namespace UnityEngine {
 	public class MeshFilter : Component {
 		Mesh shared, instance;
 		public Mesh sharedMesh { get { return shared; } set { shared = value; instance = null; } }
-		// The first read gives this filter its own copy of the shared mesh.
+		// The first read gives this filter its own copy of the shared mesh, or a new one.
 		public Mesh mesh {
-			get { if (instance == null && shared != null) { instance = shared.Copy(); shared = instance; } return instance; }
+			get { if (instance == null) { instance = shared != null ? shared.Copy() : new Mesh(); shared = instance; } return instance; }
 			set { shared = value; instance = value; }
 		}
 	}

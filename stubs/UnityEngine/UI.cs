@@ -28,7 +28,8 @@ namespace UnityEngine.UI {
 	}
 
 	public class InputField : Behaviour {
-		public string text = "";
+		// A property, as in the engine, so the player's typing is a call.
+		public string text { get; set; } = "";
 	}
 
 	public class CanvasScaler : Behaviour {

@@ -42,7 +42,7 @@ public class iTween : MonoBehaviour {
 
 	bool Local => args.Contains ("islocal") && (bool)args["islocal"];
 
-	protected void Update () {
+	void Update () {
 		elapsed += Time.deltaTime;
 		float t = elapsed - Number ("delay");
 		if (t < 0f)
