@@ -113,6 +113,7 @@ public static class EndlessScene {
 		endless.damageCoins = Result("Damage Coins");
 		endless.totalCoins = Result("Total Coins");
 		endless.newScoreMessage = Make.Text("New Best", endless.endScreen.transform, "New best distance!", false).gameObject;
+		LevelScene.Leaderboard(canvas);
 	}
 
 	// What both driving scenes hold: the truck, the race camera behind its frame (kept out of the layers of

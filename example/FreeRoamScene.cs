@@ -151,6 +151,38 @@ public static class FreeRoamScene {
 		// Kept across loads, as the map's music plays on.
 		Make.Add<DontDestoryOnLoad>("Map Music");
 
+		// The map camera: it orbits a pivot kept on the truck, turned and raised by a drag over its plane before the UI camera.
+		var pivot = Obj("Camera Pivot").AddComponent<Position>();
+		pivot.target = frame.transform;
+		var orbit = Make.Add<smoothCamera>("Orbit Camera");
+		orbit.gameObject.AddComponent<Camera>();
+		orbit.target = pivot.transform;
+		orbit.distance = 10;
+		orbit.height = 4;
+		orbit.UICam = Make.Add<Camera>("UI Camera");
+		orbit.UICam.transform.position = new Vector3(0, 200, -10);
+		orbit.cameraPlane = Box(Make.Obj("Camera Plane"), new Vector3(40, 30, 1)).gameObject;
+		orbit.cameraPlane.transform.position = new Vector3(0, 200, 0);
+		// The compass held below the truck, level, its needle turned to the truck's heading; a sign turns as the truck goes round.
+		var compass = Obj("Compass").AddComponent<PositionAverage>();
+		compass.posTarget1 = frame.transform;
+		compass.posTarget2 = Obj("Compass Drop", Vector3.up * 1.5f).transform;
+		compass.rotTarget = world;
+		var needle = Obj("Compass Needle", default, compass.transform).AddComponent<Rotation>();
+		needle.transform.localEulerAngles = new Vector3(90, 0, 0);
+		needle.target = frame.transform;
+		var sign = Obj("Turning Sign", new Vector3(30, 2, -30)).AddComponent<customLook>();
+		sign.target = frame.transform;
+		sign.chooseLook = Vector3.up;
+		// The map fades in from black, and back out after the delay, as the splash did.
+		var fadeIn = Make.Ui("Splash Canvas", null).AddComponent<SplashFade>();
+		fadeIn.fadeImage = Make.Image("Splash Fade", fadeIn.transform);
+		fadeIn.fadeSpeed = 1;
+		fadeIn.fadeDelay = 3;
+		// A level sent to the game server, with its result shown.
+		var upload = Make.Add<UploadLevel>("Level Upload");
+		upload.text = Make.Ui("Upload Result", canvas).AddComponent<UILabel>();
+
 		// Scenery effects.
 		var water = Obj("Water", new Vector3(-60, -0.3f, -60)).AddComponent<WaterMaterial>();
 		water.waterMat = Make.Material("Water");

@@ -344,24 +344,9 @@ public static class LevelScene {
 		end.messageText = Label("Message Text", end.messageBox);
 
 		// The leaderboard of the level picked, from the game server.
-		Image board = Menu("Leaderboard");
-		var leaderboard = board.gameObject.AddComponent<GenerateLeaderboard>();
-		leaderboard.onlineScores = board.gameObject.AddComponent<HandleOnlineScores>();
-		// A string field of a scene object is empty, not null.
-		leaderboard.onlineScores.rank = "";
+		GenerateLeaderboard leaderboard = Leaderboard(canvas);
 		leaderboard.selectionGen = generate;
 		leaderboard.levelSelect = select;
-		leaderboard.titleText = Label("Board Title", board);
-		leaderboard.rankText = Label("Rank", board, "-");
-		leaderboard.loadingGraphic = Label("Loading", board, "Loading...").gameObject;
-		leaderboard.searchBox = Make.Ui("Search Box", board.transform).AddComponent<InputField>();
-		leaderboard.tileParent = Make.Ui("Scores", board.transform).transform;
-		leaderboard.tileBase = Make.Ui("Score Tile", leaderboard.tileParent);
-		foreach (string name in new[] { "Number", "Username", "Score", "Truck" }) Label(name, leaderboard.tileBase.transform);
-		leaderboard.tileSeperation = 60;
-		leaderboard.swipeSpeed = 1;
-		leaderboard.coastSpeed = 100;
-		leaderboard.resetSpeed = 5;
 
 		// The two tutorial cards of the first race.
 		var tutorial = Make.Add<GameTutorial>("Game Tutorial");
@@ -380,5 +365,26 @@ public static class LevelScene {
 		edit.leftControls = left;
 		edit.gearChanger = gear;
 		edit.scaleSlider = Make.Ui("Button Scale", settings.transform).AddComponent<Slider>();
+	}
+
+	// The high-score menu, from the game server; the endless scene has one too.
+	internal static GenerateLeaderboard Leaderboard(Transform canvas) {
+		Image board = Make.Image("Leaderboard", canvas, false);
+		var leaderboard = board.gameObject.AddComponent<GenerateLeaderboard>();
+		leaderboard.onlineScores = board.gameObject.AddComponent<HandleOnlineScores>();
+		// A string field of a scene object is empty, not null.
+		leaderboard.onlineScores.rank = "";
+		leaderboard.titleText = Make.Text("Board Title", board.transform);
+		leaderboard.rankText = Make.Text("Rank", board.transform, "-");
+		leaderboard.loadingGraphic = Make.Text("Loading", board.transform, "Loading...").gameObject;
+		leaderboard.searchBox = Make.Ui("Search Box", board.transform).AddComponent<InputField>();
+		leaderboard.tileParent = Make.Ui("Scores", board.transform).transform;
+		leaderboard.tileBase = Make.Ui("Score Tile", leaderboard.tileParent);
+		foreach (string name in new[] { "Number", "Username", "Score", "Truck" }) Make.Text(name, leaderboard.tileBase.transform);
+		leaderboard.tileSeperation = 60;
+		leaderboard.swipeSpeed = 1;
+		leaderboard.coastSpeed = 100;
+		leaderboard.resetSpeed = 5;
+		return leaderboard;
 	}
 }

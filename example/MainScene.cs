@@ -58,6 +58,8 @@ public static class MainScene {
 		GameObject truck = Truck.Build(truckBase.transform);
 		GetTruckParts parts = truck.GetComponentInChildren<GetTruckParts>();
 		TruckControls controls = truck.GetComponentInChildren<TruckControls>();
+		// The barn's truck is for show: its controls stay off, so they don't straighten the wheels the photo booth steers.
+		controls.enabled = false;
 		look.target = truckBase.transform;
 		play.truckPartsScript = parts;
 
@@ -287,6 +289,7 @@ public static class MainScene {
 		edit.motorSounds = truck.GetComponentInChildren<MotorSounds>();
 		edit.shareMessage = Menu("Share Message").gameObject;
 		edit.garageScript = garage;
+		garage.editVehicle = edit;
 		meters = Meters(editMenu, "Edit");
 		edit.powerMeter = meters[0];
 		edit.speedMeter = meters[1];

@@ -291,12 +291,7 @@ public class CheckpointRestarter : MonoBehaviour {
 		int changeAmount = (currentSlider - Mathf.RoundToInt(positionSlider.value));
 		currentLoad -= changeAmount;
 		//set limits to save values
-		if (currentLoad > saveAmount - 1) {
-			currentLoad = 0;
-		}
-		if (currentLoad < 0) {
-			currentLoad = saveAmount - 1;
-		}
+		currentLoad = (currentLoad % saveAmount + saveAmount) % saveAmount;
 		//move to the selected recorded position
 		Respawn (currentLoad);
 		currentSlider = Mathf.RoundToInt(positionSlider.value);

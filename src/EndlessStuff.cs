@@ -211,9 +211,7 @@ public class EndlessStuff : MonoBehaviour {
 		yield return new WaitForSecondsRealtime (textAnimDelay);
 		StartCoroutine (PunchObject (earnedCoins.transform));
 		sounds.PlayOneShot (popIn);
-		// The shown earned coins use finalDist / 2, not the / 3 actually paid; finalDist is an
-		// int, so Round sees a value already truncated.
-		earnedCoins.text = Mathf.Round (finalDist / 2).ToString ();
+		earnedCoins.text = Mathf.Round (finalDist / 3).ToString ();
 
 		yield return new WaitForSecondsRealtime (textAnimDelay);
 		StartCoroutine (PunchObject (damageCoins.transform));

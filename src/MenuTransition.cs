@@ -43,7 +43,7 @@ public class MenuTransition : MonoBehaviour {
 		fromMenu.gameObject.SetActive(false);
 		transitioning = false;
 		currentMenu--;
-		inputBlock.SetActive(false);
+		if(currentMenu == 0) inputBlock.SetActive(false);
 	}
 	/// <summary>
 	/// Open or close a single overlay; unlike ChangeMenus these are not queued and may overlap.

@@ -1,25 +1,42 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the game afresh, with empty PlayerPrefs in a folder of its own.
-public abstract class Game {
+// Each test starts the game afresh, from the main scene, with empty PlayerPrefs in a folder of its own.
+public abstract class Game : IDisposable {
+	GameServer.Server server;
+
 	protected Game() {
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		string folder = Path.Combine(Path.GetTempPath(), "truck-tests", Guid.NewGuid().ToString());
-		Scenes.Start(folder);
+		Environment.SetEnvironmentVariable("TRUCK_SERVER", "http://127.0.0.1:9");
+		Scenes.Start(Path.Combine(Path.GetTempPath(), "truck-tests", Guid.NewGuid().ToString()));
 		EngineHost.Run(0.1f);
 	}
 
+	// The game server stand-in on a free port of this machine, where the game's requests go.
+	protected GameServer.Server StartServer() {
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server = new GameServer.Server(port);
+		Environment.SetEnvironmentVariable("TRUCK_SERVER", "http://127.0.0.1:" + port);
+		return server;
+	}
+
+	public void Dispose() => server?.Stop();
+
+	// Typed commands of the start, one a line (see the README).
+	protected static void Run(params string[] lines) {
+		foreach (string line in lines) Program.Run(line);
+	}
 	protected static GameObject Find(string name) => Program.Find(name);
 	protected static T Find<T>(string name) where T : Component => Program.Find(name).GetComponent<T>();
-	protected static void Press(string objectName, string call, string argument = null) {
-		Program.Press(objectName, call, argument);
-		EngineHost.Frame();
-	}
 	protected static void Wait(float seconds) => EngineHost.Run(seconds);
 }

@@ -271,16 +271,12 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string methodName) =>
 			StartCoroutine((IEnumerator)EngineHost.Method(GetType(), methodName, 0).Invoke(this, null));
-		public void StopCoroutine(Coroutine routine) => EngineHost.coroutines.Remove(routine);
-		public void StopCoroutine(string methodName) => EngineHost.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
-		public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
 
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
 		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => i.owner == this && i.method == methodName);
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -291,7 +287,6 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogError(object message) => Console.Error.WriteLine(message);
 		public static void LogException(Exception e) => Console.Error.WriteLine(e);
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }

@@ -42,7 +42,6 @@ namespace UnityEngine {
 
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
-		public bool convex;
 		protected override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds;
 	}
 
@@ -89,7 +88,6 @@ namespace UnityEngine {
 
 	public enum ConfigurableJointMotion { Locked, Limited, Free }
 	public struct SoftJointLimit { public float limit; }
-	public struct JointDrive { public float positionSpring, positionDamper, maximumForce; }
 
 	public class ConfigurableJoint : Component {
 		public Rigidbody connectedBody;

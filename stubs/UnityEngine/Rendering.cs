@@ -46,8 +46,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum ShadowCastingMode { Off, On }
-
 	public class Renderer : Component {
 		public bool enabled = true;
 		public Material[] sharedMaterials = new Material[0];
@@ -80,13 +78,8 @@ namespace UnityEngine {
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 
 	public class LineRenderer : Renderer {
-		Vector3[] points = new Vector3[0];
 		public Color startColor, endColor;
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-		public void SetPosition(int index, Vector3 p) {
-			if (index >= points.Length) Array.Resize(ref points, index + 1);
-			points[index] = p;
-		}
 	}
 
 	public class Shader : Object { }

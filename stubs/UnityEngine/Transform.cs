@@ -24,7 +24,6 @@ namespace UnityEngine {
 			localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
 		}
 		public Transform root { get { Transform t = this; while (t.parent != null) t = t.parent; return t; } }
-		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		public Transform Find(string path) {

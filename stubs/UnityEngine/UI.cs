@@ -8,7 +8,8 @@ namespace UnityEngine.UI {
 
 	public class Image : Graphic {
 		public Sprite sprite;
-		public float fillAmount = 1;
+		float fill = 1;
+		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 		public bool fillClockwise = true;
 	}
 
