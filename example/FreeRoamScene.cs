@@ -141,6 +141,28 @@ public static class FreeRoamScene {
 		tube.forceDirection = Vector3.right;
 		tube.force = 5;
 		tube.maxSpeed = 2;
+		// A wrecked car parked left of the start, its body and hood dented by what hits it.
+		var wreck = Obj("Wrecked Car", new Vector3(-6, 0.8f, -30)).AddComponent<ImpactMeshDeformOld>();
+		wreck.transform.localScale = new Vector3(4, 1.5f, 2);
+		wreck.gameObject.AddComponent<BoxCollider>();
+		wreck.gameObject.AddComponent<Rigidbody>().mass = 800;
+		wreck.deformMesh = wreck.gameObject.AddComponent<MeshFilter>();
+		wreck.deformMesh.sharedMesh = Make.Mesh("Wreck Body");
+		Obj("Hood", new Vector3(0, 0.5f, 0), wreck.transform).AddComponent<MeshFilter>().sharedMesh = Make.Mesh("Wreck Hood");
+		wreck.thisTransform = wreck.transform;
+		// Negative, so the body is pushed in along the hit.
+		wreck.strength = -0.4f;
+		wreck.rigidbodyMultiplier = 0.001f;
+		wreck.nonRigidbodyMultiplyer = 0.5f;
+		wreck.deformSize = 1.5f;
+		wreck.useVertexShader = true;
+		wreck.useSeperateHood = true;
+		wreck.moveAmount = 5;
+		wreck.hoodUpMoveDeformSize = 1;
+		wreck.minDistanceForUpMove = 0.1f;
+		wreck.hoodMoveUpAmount = 0.1f;
+		wreck.hoodUpMax = 0.5f;
+		wreck.cam = cam;
 		// Only the last map has the turntable.
 		if (SceneManager.GetActiveScene().buildIndex == 7) {
 			var turntable = Obj("Turntable", new Vector3(-40, 0.5f, -40)).AddComponent<TorqueRotation>();

@@ -30,7 +30,6 @@ public static class LevelScene {
 		cam.shakeAmount = 0.05f;
 		cam.shakeDecay = 2;
 		foreach (ImpactMeshDeform d in truck.GetComponentsInChildren<ImpactMeshDeform>(true)) d.cam = cam;
-		foreach (ImpactMeshDeformOld d in truck.GetComponentsInChildren<ImpactMeshDeformOld>(true)) d.cam = cam;
 		var skidmarks = Make.Add<Skidmarks>("Skidmarks");
 		foreach (NewTracks t in truck.GetComponentsInChildren<NewTracks>(true)) t.skidM = skidmarks;
 

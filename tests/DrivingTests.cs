@@ -24,9 +24,6 @@ public class DrivingTests : Game {
 		if (truck > 0) Run($"press \"Vehicle Purchase\" PurchaseVehicle.ChangeTruck {truck}", "wait 1");
 		Run("press \"Vehicle Purchase\" PurchaseVehicle.PurchaseTruck", "wait 2");
 	}
-	// A tap on the level tile and its Play, which loads the race afresh.
-	static void PlayTile() =>
-		Run("key \"mouse 0\" down", "key \"mouse 0\" up", "press \"Level Selection\" LevelSelectionHandler.Play", "wait 1");
 	static void Press(string call) => Run("press \"Truck Frame\" TruckControls." + call, "wait 0.1");
 	static float Angle(float euler) => Mathf.DeltaAngle(0, euler);
 
@@ -197,6 +194,24 @@ public class DrivingTests : Game {
 		Assert.Equal(3, sound.plays);
 		Assert.Equal(1, sound.volume, 2);
 		Assert.Equal(Find("Cone 1").transform.position, Find("World Sounds").transform.position);
+	}
+
+	[Fact]
+	public void Job21_TheTruckDentsAWreckedCarInFreeRoamAndShakesTheCamera() {
+		Buy(0);
+		Run("press \"Mode Select\" ModeSelect.LaunchFreeRoam \"@Mode Select\"", "wait 5");
+		var wreck = Find<ImpactMeshDeformOld>("Wrecked Car");
+		Vector3[] before = (Vector3[])wreck.deformMesh.mesh.vertices.Clone();
+		// Slow enough that the truck's own damage stays below its threshold: the shake is the car's.
+		Run("velocity \"Truck Frame\" -1.5 0 0");
+		float shake = 0;
+		for (float t = 0; t < 2.5f; t += 0.02f) {
+			Wait(0.02f);
+			shake = Mathf.Max(shake, Mathf.Abs(Find("Main Camera").transform.position.y - Frame.position.y - 3));
+		}
+		Assert.Equal(1.5f, wreck.amountOfDamage, 1);
+		Assert.True(wreck.deformMesh.mesh.vertices.Zip(before, (a, b) => (a - b).magnitude).Max() > 0.05f);
+		Assert.True(shake > 0.01f);
 	}
 
 	[Fact]

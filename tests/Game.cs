@@ -39,4 +39,34 @@ public abstract class Game : IDisposable {
 	protected static GameObject Find(string name) => Program.Find(name);
 	protected static T Find<T>(string name) where T : Component => Program.Find(name).GetComponent<T>();
 	protected static void Wait(float seconds) => EngineHost.Run(seconds);
+	protected static string Text(string name) => Find<UnityEngine.UI.Text>(name).text;
+
+	// What the game prints meanwhile.
+	protected static string Output(Action action) {
+		TextWriter console = Console.Out;
+		var output = new StringWriter();
+		Console.SetOut(output);
+		try {
+			action();
+		} finally {
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	protected static void SaveName() => Run("press \"Username Input\" InputField.set_text Tom", "press \"Enter Username\" EnterUsername.Save", "wait 1");
+
+	// The dealer's first truck, bought from the menu.
+	protected static void BuyTruck() => Run("press Canvas MainMenuHandler.SwitchMenus \"@Vehicle Purchase\"", "wait 2",
+		"press \"Vehicle Purchase\" PurchaseVehicle.PurchaseTruck", "wait 2");
+
+	// A tap on the level tile in the middle and its Play, which loads the race afresh.
+	protected static void PlayTile() =>
+		Run("key \"mouse 0\" down", "key \"mouse 0\" up", "press \"Level Selection\" LevelSelectionHandler.Play", "wait 1");
+
+	// The game started again on the same PlayerPrefs.
+	protected static void Relaunch() {
+		Scenes.Start(Application.persistentDataPath);
+		Wait(0.1f);
+	}
 }

@@ -12,7 +12,6 @@ public class GarageTests : Game {
 	static GetTruckParts Parts => Find<GetTruckParts>("Truck");
 	static int Money => PlayerPrefs.GetInt("Money");
 	static int Selected => PlayerPrefs.GetInt("SelectedVehicle");
-	static string Text(string name) => Find<Text>(name).text;
 	static bool Shown(string name) => Find(name).activeSelf;
 
 	static void Menu(string name) => Run($"press Canvas MainMenuHandler.SwitchMenus \"@{name}\"", "wait 2");
@@ -20,19 +19,10 @@ public class GarageTests : Game {
 	static void Dealer(string call, string arg = "") => Run($"press \"Vehicle Purchase\" PurchaseVehicle.{call} {arg}", "wait 0.7");
 	static void Edit(string call, string arg = "") => Run($"press \"Vehicle Edit\" EditVehicle.{call} {arg}", "wait 0.6");
 	static void Category(string name) => Edit("SelectCatagory", $"\"@{name} Button\"");
-	static void BuyScout() {
-		Menu("Vehicle Purchase");
-		Dealer("PurchaseTruck");
-		Run("wait 2");
-	}
-	static void Restart() {
-		Scenes.Start(Application.persistentDataPath);
-		Wait(0.1f);
-	}
 
 	[Fact]
 	public void GarageBrowsesOwnedTrucksAndThePurchaseSlotAndSellsAtSeventyPercent() {
-		BuyScout();
+		BuyTruck();
 		Assert.Equal("Dunmore Scout", Text("Garage Make") + " " + Text("Garage Model"));
 		Assert.InRange(Find<Image>("Garage Power").rectTransform.sizeDelta.x, 99.5f, 100.5f);  // power 400 / 4
 		Assert.InRange(Find<Image>("Garage Speed").rectTransform.sizeDelta.x, 19.5f, 20.5f);   // speed 30 / 1.5
@@ -69,7 +59,7 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void EditorInstallsAnEngineForItsPriceAndTheEngineSoundChanges() {
-		BuyScout();
+		BuyTruck();
 		Menu("Vehicle Edit");
 		Category("Engine");
 		Edit("ChangePart", "1");
@@ -86,7 +76,7 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void PhotoBoothZoomsSteersTakesAPictureAndKSavesScreenshots() {
-		BuyScout();
+		BuyTruck();
 		Menu("Photo Booth");
 		Run("press Zoom Slider.set_value 0.5", "press \"Photo Booth\" ShareTruck.CamZoom");
 		Assert.Equal(40, Find<Camera>("Photo Camera").fieldOfView, 3);  // 20 + (60 - 20) * 0.5
@@ -108,20 +98,12 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void ScoreAndImageSharesReachTheAndroidStandIn() {
-		BuyScout();
+		BuyTruck();
 		Run("press \"Mode Select\" ModeSelect.LaunchEndless \"@Mode Select\"", "wait 3", "press \"Endless Stuff\" EndlessStuff.StartGame",
 			"velocity \"Truck Frame\" 0 0 20", "wait 5", "velocity \"Truck Frame\" 0 0 0", "wait 10");
 		int best = PlayerPrefs.GetInt("MoabEndlessScore");
 		Assert.True(best > 0);
-		TextWriter console = Console.Out;
-		var output = new StringWriter();
-		Console.SetOut(output);
-		try {
-			Run("press \"Endless Stuff\" EndlessStuff.ShareScore", "press \"Endless Stuff\" SharingSystem.ShareImageWithText", "wait 0.1");
-		} finally {
-			Console.SetOut(console);
-		}
-		string shares = output.ToString();
+		string shares = Output(() => Run("press \"Endless Stuff\" EndlessStuff.ShareScore", "press \"Endless Stuff\" SharingSystem.ShareImageWithText", "wait 0.1"));
 		string image = Path.Combine(Application.persistentDataPath, "ShareImage.png");
 		Assert.Contains("[android] new android.content.Intent().putExtra(null, I made it " + best + "m on the Endless Trails!", shares);
 		Assert.Contains("[android] new android.content.Intent().putExtra(null, Check out my custom truck in Truck Trials 2.5! http://www.truckgame.example/)", shares);
@@ -133,7 +115,7 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void DealerListsTrucksByPriceAndLeavingDropsTheUnboughtSlot() {
-		BuyScout();
+		BuyTruck();
 		Menu("Vehicle Purchase");
 		var prices = new List<int>();
 		for (int i = 0; i < Parts.Bodies.Length; i++) {
@@ -152,8 +134,8 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void SellingCountsFittedPartsAndKeepsTheSelectionInsideTheList() {
-		BuyScout();
-		BuyScout();  // exactly the coins left
+		BuyTruck();
+		BuyTruck();  // exactly the coins left
 		Assert.Equal(0, Money);
 		Assert.Equal(1, Selected);
 		Garage("EnableSellMenu", "1");
@@ -173,14 +155,14 @@ public class GarageTests : Game {
 		Assert.Equal(2000 + 4550, Money);
 		Assert.Equal(-1, Selected);
 		Assert.Equal("Purchase", Text("Garage Make"));
-		Restart();
+		Relaunch();
 		Assert.Empty(Parts.upgrades);
 	}
 
 	[Fact]
 	public void TrucksKeepTheirPartsAndPaintAcrossARestart() {
 		Run("press \"Username Input\" InputField.set_text Tom", "press \"Enter Username\" EnterUsername.Save");  // else a restart is a first run
-		BuyScout();
+		BuyTruck();
 		Menu("Vehicle Edit");
 		Category("Engine");
 		Edit("ChangePart", "2");
@@ -191,7 +173,7 @@ public class GarageTests : Game {
 		Edit("SetPaintType", "1");
 		Edit("BuyPaint");
 		Color paint = Parts.mainMaterial.color;
-		Restart();
+		Relaunch();
 		TruckUpgrades truck = Parts.upgrades.Single();
 		Assert.Equal((2, 1), (truck.engine, truck.vehicleColor.t));
 		Color loaded = Parts.mainMaterial.color;
@@ -206,7 +188,7 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void PartPricesFollowTheTablesAndAPartBoughtBeforeCostsTheReinstallPrice() {
-		BuyScout();
+		BuyTruck();
 		Menu("Vehicle Edit");
 		Category("Rims");
 		Edit("ChangePart", "3");
@@ -233,7 +215,7 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void PaintChargesBodyRimAndTypeAndTheSavedTypeIsFree() {
-		BuyScout();
+		BuyTruck();
 		Menu("Vehicle Edit");
 		Edit("EnableColor");
 		Run("press \"Car Color\" Slider.set_value 0.3");
@@ -254,7 +236,7 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void BodyPartsBeadlocksAndDiffLocksAreChargedAndSaved() {
-		BuyScout();
+		BuyTruck();
 		Menu("Vehicle Edit");
 		Edit("EnableBodyKit");
 		Edit("ToggleBodyPart", "0");
@@ -280,8 +262,8 @@ public class GarageTests : Game {
 
 	[Fact]
 	public void PurchasesWithTooFewCoinsAreRefusedAndChangeNothing() {
-		BuyScout();
-		BuyScout();
+		BuyTruck();
+		BuyTruck();
 		Menu("Vehicle Edit");
 		Category("Engine");
 		Edit("ChangePart", "1");

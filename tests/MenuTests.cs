@@ -170,23 +170,6 @@ public class MenuTests : Game {
 
 	bool Card(int i) => Find("Tutorial Card " + i).activeSelf && Find<Image>("Tutorial Card " + i).fillAmount > 0.999f;
 
-	static void SaveName() => Run("press \"Username Input\" InputField.set_text Tom", "press \"Enter Username\" EnterUsername.Save", "wait 1");
 
-	// The game started again on the same PlayerPrefs.
-	static void Relaunch() {
-		Scenes.Start(Application.persistentDataPath);
-		Wait(0.1f);
-	}
 
-	static string Output(Action action) {
-		TextWriter console = Console.Out;
-		var output = new StringWriter();
-		Console.SetOut(output);
-		try {
-			action();
-		} finally {
-			Console.SetOut(console);
-		}
-		return output.ToString();
-	}
 }

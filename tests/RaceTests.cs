@@ -6,7 +6,6 @@ using Xunit;
 
 // The levels from the menu: level selection, race, level complete, rewinds, leaderboards; the level upload.
 public class RaceTests : Game {
-	static string Text(string name) => Find<Text>(name).text;
 	static string[] Texts(string name) =>
 		EngineHost.Objects().Where(g => g.activeInHierarchy && g.name == name).Select(g => g.GetComponent<Text>()).Where(t => t != null).Select(t => t.text).ToArray();
 	static bool Open(string menu) => Find(menu).activeInHierarchy && Find<Image>(menu).fillAmount > 0;
@@ -24,17 +23,11 @@ public class RaceTests : Game {
 	static GameObject Tile(int i, string part) =>
 		Find<GenerateLevelSelection>("Level Selection").levelButtons[i].GetComponentsInChildren<Transform>(true).First(t => t.name == part).gameObject;
 
-	static void BuyTruck() => Run("press Canvas MainMenuHandler.SwitchMenus \"@Vehicle Purchase\"", "wait 2",
-		"press \"Vehicle Purchase\" PurchaseVehicle.PurchaseTruck", "wait 2");
-
 	// A truck bought, then Play on the main menu: the levels scene opens on its selection.
 	static void ToLevels() {
 		BuyTruck();
 		Run("press \"Main Camera\" PlayGame.StartGame \"@Main Menu\"", "wait 3");
 	}
-
-	// A tap and Play on the tile in the middle: the scene reloads with its race.
-	static void Play() => Run("key \"mouse 0\" down", "key \"mouse 0\" up", "press \"Level Selection\" LevelSelectionHandler.Play", "wait 1");
 
 	static void Swipe(int from, int to) => Run($"mouse {from} 500", "key \"mouse 0\" down", $"mouse {to} 500", "wait 0.1", "key \"mouse 0\" up", "wait 1");
 
@@ -83,7 +76,7 @@ public class RaceTests : Game {
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal(new[] { "Level 1", "Level 2", "Level 3" }, Texts("Level Title"));
 		Assert.Equal("-:-:-", Text("Level Time"));
-		Play();
+		PlayTile();
 		Assert.Equal(0, Pref("CurrentLevel"));
 		Assert.Equal("0/3", Text("Checkpoints"));
 	}
@@ -91,7 +84,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void Job15_RaceCountsCheckpointsAndPenaltiesAndFinishes() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		DriveTo(30);
 		HitCone();
@@ -103,7 +96,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void Job16_FirstCleanWinPaysCoinsAndGearAndKeepsTheTime() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		Finish();
 		float time = PlayerPrefs.GetFloat("LevelTime");
@@ -116,7 +109,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void Job17_RewindTakesBackARecentConeAndSpendsARewind() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		DriveTo(30);
 		HitCone();
@@ -172,7 +165,7 @@ public class RaceTests : Game {
 		Assert.Equal(1, Find<LevelSelectionHandler>("Level Selection").closest);
 		Assert.Equal(0, Pref("CurrentLevel"));
 		Swipe(400, 1000);
-		Play();
+		PlayTile();
 		SetOff();
 		DriveTo(30);
 		HitCone();
@@ -184,14 +177,14 @@ public class RaceTests : Game {
 		Assert.False(Tile(0, "Level Gear").activeSelf);
 		Assert.Equal(Vector3.zero, Tile(1, "Level Lock").transform.localScale);
 		Assert.True(Tile(2, "Level Lock").activeSelf);
-		Play();
+		PlayTile();
 		Assert.Equal(1, Pref("CurrentLevel"));
 		Assert.Equal("0/4", Text("Checkpoints"));
 		SetOff();
 		Finish(90);
 		Press("NextLevel");
 		Assert.True(Tile(1, "Level Gear").activeSelf);
-		Play();
+		PlayTile();
 		Assert.Equal(2, Pref("CurrentLevel"));
 		SetOff();
 		float time = Seconds();
@@ -207,7 +200,7 @@ public class RaceTests : Game {
 		Run("press \"Weather Select\" SelectWeather.SetMode 1", "press \"Main Camera\" PlayGame.StartGame \"@Weather Select\"", "wait 3");
 		Assert.Equal("Level 1 Winter", Text("Level Title"));
 		Assert.Equal(32, Find<Text>("Level Title").fontSize);
-		Play();
+		PlayTile();
 		SetOff();
 		Finish();
 		Assert.True(PlayerPrefs.GetFloat("Level 1 WinterTime") > 0);
@@ -223,7 +216,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void TimerStartsOnMovingAndFinishWaitsForTheStop() {
 		ToLevels();
-		Play();
+		PlayTile();
 		Run("velocity \"Truck Frame\" 0.3 2 0.3", "wait 0.5", "velocity \"Truck Frame\" 0.3 -2 0.3", "wait 0.5");
 		Assert.Equal("0:0:000", Text("Timer"));
 		SetOff();
@@ -242,7 +235,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void CoinsAndBestTimeOverThreeRuns() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		DriveTo(30);
 		HitCone();
@@ -289,7 +282,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void RewindRingHoldsTheLastPositionsWhileMoving() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		DriveTo(Truck.position.z + 40, 5);
 		float z = Truck.position.z;
@@ -307,7 +300,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void RewindShopOpensWhenNoneAreLeft() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		DriveTo(Truck.position.z + 35, 5);
 		PlayerPrefs.SetInt("Rewinds", 0);
@@ -325,7 +318,7 @@ public class RaceTests : Game {
 	[Fact]
 	public void RewindKeepsAnOldPenaltyAndIsOffOnFire() {
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		HitCone();
 		DriveTo(Truck.position.z + 35, 5);
@@ -346,7 +339,7 @@ public class RaceTests : Game {
 	public void LeaderboardWithABestTimeAndASearch() {
 		StartServer();
 		ToLevels();
-		Play();
+		PlayTile();
 		SetOff();
 		Finish();
 		Board();

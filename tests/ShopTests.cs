@@ -98,7 +98,8 @@ public class ShopTests : Game {
 	// Job 10 by type: the rewind shop's ad in a level gives 5 rewinds and no coins.
 	[Fact]
 	public void RewindShopAdGivesRewinds() {
-		BuyFirstTruck();
+		SaveName();
+		BuyTruck();
 		Run("press \"Main Camera\" PlayGame.StartGame \"@Main Menu\"", "wait 3");
 		int money = PlayerPrefs.GetInt("Money"), rewinds = PlayerPrefs.GetInt("Rewinds");
 		Run("press \"Rewind Shop\" Ads.ShowVideoAd");
@@ -137,7 +138,8 @@ public class ShopTests : Game {
 	// Job 11 with a truck: after the 2.1 s fly-in, Play loads the levels (2), endless (3) or the free roam map (4-7).
 	[Fact]
 	public void PlayLoadsTheChosenModeAfterTheFlyIn() {
-		BuyFirstTruck();
+		SaveName();
+		BuyTruck();
 		Run("press \"Weather Select\" SelectWeather.SetMode 1", "press \"Main Camera\" PlayGame.StartGame \"@Weather Select\"", "wait 2");
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.False(Find("Coins").activeSelf);
@@ -158,28 +160,7 @@ public class ShopTests : Game {
 
 	static void EnterCode(string code) => Run("press \"Username Input\" InputField.set_text " + code, "press \"Enter Username\" CoinCode.CheckCode");
 
-	static void SaveName() => Run("press \"Username Input\" InputField.set_text Tom", "press \"Enter Username\" EnterUsername.Save", "wait 1");
 
-	static void BuyFirstTruck() {
-		SaveName();
-		Run("press Canvas MainMenuHandler.SwitchMenus \"@Vehicle Purchase\"", "wait 2", "press \"Vehicle Purchase\" PurchaseVehicle.PurchaseTruck", "wait 2");
-	}
 
-	// The game started again on the same PlayerPrefs.
-	static void Relaunch() {
-		Scenes.Start(Application.persistentDataPath);
-		Wait(0.1f);
-	}
 
-	static string Output(Action action) {
-		TextWriter console = Console.Out;
-		var output = new StringWriter();
-		Console.SetOut(output);
-		try {
-			action();
-		} finally {
-			Console.SetOut(console);
-		}
-		return output.ToString();
-	}
 }

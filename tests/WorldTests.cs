@@ -8,16 +8,13 @@ using Xunit;
 // The endless run, the free-roam maps with their objects and scenery, and the menus' effects; a truck is bought first.
 public class WorldTests : Game {
 	static Transform Frame => Find("Truck Frame").transform;
-	static string Text(string name) => Find<Text>(name).text;
 
-	static void Buy() =>
-		Run("press Canvas MainMenuHandler.SwitchMenus \"@Vehicle Purchase\"", "wait 2", "press \"Vehicle Purchase\" PurchaseVehicle.PurchaseTruck", "wait 2");
 	static void ToFreeRoam(int map = 0) {
-		Buy();
+		BuyTruck();
 		Run($"press \"Mode Select\" ModeSelect.SetFreeRoam {map}", "press \"Mode Select\" ModeSelect.LaunchFreeRoam \"@Mode Select\"", "wait 3");
 	}
 	static void ToEndless() {
-		Buy();
+		BuyTruck();
 		Run("press \"Mode Select\" ModeSelect.LaunchEndless \"@Mode Select\"", "wait 3", "press \"Endless Stuff\" EndlessStuff.StartGame");
 	}
 	// Drives ahead at 20 m/s and stops; FinishRun then waits out the countdown and the results.
@@ -28,13 +25,6 @@ public class WorldTests : Game {
 	static void HitTnt() => Run("velocity \"Truck Frame\" 10 0 0", "wait 1", "velocity \"Truck Frame\" 0 0 10", "wait 2");
 	static void Pause() => Run("press Canvas MainMenuHandler.OpenMenu \"@Level Selection\"", "press \"Level Selection\" LevelSelectionHandler.FreeRoamPause", "wait 1");
 	static void Swipe(int from, int to) => Run($"mouse {from} 500", "key \"mouse 0\" down", $"mouse {to} 500", "wait 0.1", "key \"mouse 0\" up", "wait 0.5");
-	static string Printed(Action act) {
-		TextWriter console = Console.Out;
-		var printed = new StringWriter();
-		Console.SetOut(printed);
-		try { act(); } finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
 
 	[Fact]
 	public void Job24_TntExplodesWhenTheTruckHitsIt() {
@@ -136,7 +126,7 @@ public class WorldTests : Game {
 		Assert.Equal("46m", Text("Final Distance"));
 		Assert.Equal(100, PlayerPrefs.GetInt("MoabEndlessScore"));
 		Assert.False(Find("New Best").activeSelf);
-		Assert.Contains("I made it 100m on the Endless Trails!", Printed(() => Run("press \"Endless Stuff\" EndlessStuff.ShareScore")));
+		Assert.Contains("I made it 100m on the Endless Trails!", Output(() => Run("press \"Endless Stuff\" EndlessStuff.ShareScore")));
 		Run("press \"Endless Stuff\" EndlessStuff.ToMenu", "wait 1");
 		Assert.Equal(1, Application.loadedLevel);
 	}

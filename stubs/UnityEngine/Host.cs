@@ -117,15 +117,15 @@ namespace UnityEngine {
 
 		// A behaviour activated after this frame's Start pass waits for its Start, next frame, before any update.
 		static void Phase(string name) {
-			foreach (Behaviour b in Running().Where(b => b.started).ToList())
+			foreach (Behaviour b in Running().Where(b => b.startDone).ToList())
 				if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, name);
 		}
 
 		// One frame of the player loop.
 		public static void Frame() {
 			Time.Advance();
-			foreach (Behaviour b in Running().Where(b => !b.started).ToList())
-				if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
+			foreach (Behaviour b in Running().Where(b => !b.startDone).ToList())
+				if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { b.startDone = true; Call(b, "Start"); }
 			fixedAccumulator += Time.deltaTime;
 			inFixedUpdate = true;
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f) {

@@ -252,7 +252,7 @@ namespace UnityEngine {
 
 	public class Behaviour : Component {
 		bool isEnabled = true;
-		[NonSerialized] internal bool awoken, started;
+		[NonSerialized] internal bool awoken, startDone;
 		public bool enabled {
 			get { return isEnabled; }
 			set {
