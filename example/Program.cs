@@ -19,7 +19,7 @@ public static class Program {
 			try {
 				Run(line);
 			} catch (Exception e) {
-				Console.WriteLine("? " + e.Message);
+				Console.WriteLine("? " + (e.InnerException ?? e).Message);
 			}
 		}
 	}
@@ -29,7 +29,7 @@ public static class Program {
 		List<string> w = Words(line);
 		if (w.Count == 0 || w[0].StartsWith("#")) return;
 		switch (w[0]) {
-			case "press": Press(w[1], w[2], w.Count > 3 ? w[3] : null); break;
+			case "press": Press(w[1], w[2], w.Skip(3).ToArray()); break;
 			case "key": Input.SetKey(w[1], w[2] == "down"); break;
 			case "mouse": Input.mousePosition = new Vector3(Number(w[1]), Number(w[2]), 0); break;
 			case "axis": Input.SetAxis(w[1], Number(w[2])); break;
@@ -41,13 +41,13 @@ public static class Program {
 		EngineHost.Frame();
 	}
 
-	// A UI button: a public method of a component on the named object, with a number, a text or
-	// "@object" (that object's component or the object itself) as its argument.
-	public static void Press(string objectName, string call, string argument) {
+	// A UI button: a public method of a component on the named object, with numbers, texts or
+	// "@object" (that object's component or the object itself) as its arguments.
+	public static void Press(string objectName, string call, params string[] arguments) {
 		string[] parts = call.Split('.');
 		Component target = Find(objectName).GetComponents<Component>().First(c => c.GetType().Name == parts[0]);
-		MethodInfo method = target.GetType().GetMethods().First(m => m.Name == parts[1] && m.GetParameters().Length == (argument == null ? 0 : 1));
-		object[] args = argument == null ? null : new[] { Argument(argument, method.GetParameters()[0].ParameterType) };
+		MethodInfo method = target.GetType().GetMethods().First(m => m.Name == parts[1] && m.GetParameters().Length == arguments.Length);
+		object[] args = arguments.Select((a, i) => Argument(a, method.GetParameters()[i].ParameterType)).ToArray();
 		object result = method.Invoke(target, args);
 		if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
 	}
