@@ -116,14 +116,6 @@ namespace UnityEngine {
 			float m = Mathf.Sqrt(x * x + y * y + z * z + w * w);
 			return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
 		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Normalized();
-			float th = Mathf.Acos(d), s = Mathf.Sin(th), wa = Mathf.Sin((1 - t) * th) / s, wb = Mathf.Sin(t * th) / s;
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up) {
 			forward = forward.normalized;
 			if (forward.sqrMagnitude < 1e-10f) return identity;
