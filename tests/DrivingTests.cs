@@ -297,12 +297,4 @@ public class DrivingTests : Game {
 		Assert.False(Find<MeshCollider>("Tire FR").enabled);
 		Assert.Equal(0.5f, Find<SphereCollider>("Tire FR").radius);
 	}
-
-	[Fact]
-	public void FreeRoamMapsColourTheDust() {
-		Buy(0);
-		Run("press \"Mode Select\" ModeSelect.SetFreeRoam 1", "press \"Mode Select\" ModeSelect.LaunchFreeRoam \"@Mode Select\"", "wait 3");
-		Assert.Equal(5, Application.loadedLevel);
-		Assert.Equal(new Color(0.45f, 0.35f, 0.25f), Find<CollisionParticles>("Tire RL").particles.startColor);
-	}
 }

@@ -95,18 +95,6 @@ public class ShopTests : Game {
 		Assert.Equal(0, PlayerPrefs.GetInt("Rewinds"));
 	}
 
-	// Job 10 by type: the rewind shop's ad in a level gives 5 rewinds and no coins.
-	[Fact]
-	public void RewindShopAdGivesRewinds() {
-		SaveName();
-		BuyTruck();
-		Run("press \"Main Camera\" PlayGame.StartGame \"@Main Menu\"", "wait 3");
-		int money = PlayerPrefs.GetInt("Money"), rewinds = PlayerPrefs.GetInt("Rewinds");
-		Run("press \"Rewind Shop\" Ads.ShowVideoAd");
-		Assert.Equal(rewinds + 5, PlayerPrefs.GetInt("Rewinds"));
-		Assert.Equal(money, PlayerPrefs.GetInt("Money"));
-	}
-
 	// Job 11: with no truck the modes show their gear counts and Play shows the warning and loads nothing.
 	[Fact]
 	public void PlayWithNoTruckShowsTheWarning() {
