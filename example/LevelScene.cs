@@ -9,27 +9,19 @@ public static class LevelScene {
 		const int saveAmount = 30;
 
 		// The truck stands on the starting platform at the origin, its tyres on the ground; levels run along +z.
-		GameObject truck = Truck.Build(null);
+		CameraFollowCollision cam = EndlessScene.Drive("MainControls - Enable", 1, out MainMenuHandler menus, out Image main);
+		Rigidbody frame = cam.target.GetComponent<Rigidbody>();
+		GameObject truck = frame.transform.root.gameObject;
 		T Part<T>() => truck.GetComponentsInChildren<T>(true).FirstOrDefault();
-		Rigidbody frame = truck.GetComponentsInChildren<Rigidbody>(true).First(r => r.CompareTag("Player"));
 		TruckControls controls = Part<TruckControls>();
 		GetTruckParts parts = Part<GetTruckParts>();
 		ImpactMeshDeform damage = Part<ImpactMeshDeform>();
 		MeshCollider[] tires = parts.rightTires.Concat(parts.leftTires).Select(t => t.GetComponent<MeshCollider>()).ToArray();
 		ParticleSystem[] dust = truck.GetComponentsInChildren<CollisionParticles>(true).Select(c => c.particles).Distinct().ToArray();
 
-		var cam = Make.Add<CameraFollowCollision>("Main Camera");
 		cam.tag = "MainCamera";
-		Camera camera = cam.gameObject.AddComponent<Camera>();
+		Camera camera = cam.GetComponent<Camera>();
 		cam.transform.position = new Vector3(0, 3, -8);
-		cam.target = frame.transform;
-		cam.distance = 8;
-		cam.height = 3;
-		cam.damping = 4;
-		cam.mask = 1;
-		cam.shakeAmount = 0.05f;
-		cam.shakeDecay = 2;
-		foreach (ImpactMeshDeform d in truck.GetComponentsInChildren<ImpactMeshDeform>(true)) d.cam = cam;
 		var skidmarks = Make.Add<Skidmarks>("Skidmarks");
 		foreach (NewTracks t in truck.GetComponentsInChildren<NewTracks>(true)) t.skidM = skidmarks;
 
@@ -171,18 +163,12 @@ public static class LevelScene {
 		loader.pieces = new[] { platform, checkpoint, trailer };
 
 		// The canvas: the menus are its direct children, each with an Image.
-		Transform canvas = Make.Ui("Canvas", null).transform;
-		var menus = canvas.gameObject.AddComponent<MainMenuHandler>();
-		menus.transition = canvas.gameObject.AddComponent<MenuTransition>();
-		menus.transition.transitionSpeed = 0.3f;
-		menus.transition.swoopSound = canvas.gameObject.AddComponent<AudioSource>();
-		menus.transition.inputBlock = Make.Ui("Input Block", canvas, false);
+		Transform canvas = menus.transform;
 		Image Menu(string name, bool active = false) => Make.Image(name, canvas, active);
 		Text Label(string name, Component parent, string text = "", bool active = true) => Make.Text(name, parent.transform, text, active);
 		play.menuHandler = menus;
 
 		// The race controls, with the start of the race.
-		Image main = Menu("MainControls - Enable", true);
 		play.mainControls = main;
 		play.timerDisplay = Label("Timer", main);
 		play.checkpointsDisplay = Label("Checkpoints", main);
@@ -211,10 +197,6 @@ public static class LevelScene {
 		tablet.rightPos = new Vector2(-0.3f, -0.3f);
 		tablet.tabletScale = Vector3.one * 1.4f;
 		tablet.camBlock = Make.Ui("Cam Block", main.transform).transform;
-		var gear = (RectTransform)Make.Ui("Gear", main.transform).transform;
-		gear.localPosition = new Vector3(0, 150, 0);
-		controls.gearPosition = Make.Ui("Gear Lever", gear).transform;
-		controls.gearPosition.localPosition = Vector3.up * 40;
 
 		var start = main.gameObject.AddComponent<LevelStart>();
 		start.levelLoader = loader;
@@ -362,7 +344,7 @@ public static class LevelScene {
 		edit.maxSize = 1.6f;
 		edit.rightControls = right;
 		edit.leftControls = left;
-		edit.gearChanger = gear;
+		edit.gearChanger = (RectTransform)controls.gearPosition.parent;
 		edit.scaleSlider = Make.Ui("Button Scale", settings.transform).AddComponent<Slider>();
 	}
 
