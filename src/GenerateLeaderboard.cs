@@ -36,7 +36,7 @@ public class GenerateLeaderboard : MonoBehaviour
     /// clears it first.
     /// </summary>
     private void OnEnable() {
-        if(noReload && levelName == selectionGen.AddSuffix(selectionGen.levels[levelSelect.GetCurrent()].name))
+        if(noReload && (Application.loadedLevel == 3 || levelName == selectionGen.AddSuffix(selectionGen.levels[levelSelect.GetCurrent()].name)))
         {
             return;
         }

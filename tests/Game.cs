@@ -41,15 +41,17 @@ public abstract class Game : IDisposable {
 	protected static void Wait(float seconds) => EngineHost.Run(seconds);
 	protected static string Text(string name) => Find<UnityEngine.UI.Text>(name).text;
 
-	// What the game prints meanwhile.
+	// What the game prints meanwhile, its errors included.
 	protected static string Output(Action action) {
-		TextWriter console = Console.Out;
+		TextWriter console = Console.Out, errors = Console.Error;
 		var output = new StringWriter();
 		Console.SetOut(output);
+		Console.SetError(output);
 		try {
 			action();
 		} finally {
 			Console.SetOut(console);
+			Console.SetError(errors);
 		}
 		return output.ToString();
 	}

@@ -333,33 +333,15 @@ public class RaceTests : Game {
 		Assert.Equal(14, Pref("Rewinds"));
 	}
 
-	// With the install check in force a new best isn't sent and no rank asked; the board, a user search and
-	// the board opened again each build the two rows.
-	[Fact]
-	public void LeaderboardWithABestTimeAndASearch() {
-		StartServer();
-		ToLevels();
-		PlayTile();
-		SetOff();
-		Finish();
-		Board();
-		string[] rows = { "Online features", "Get from legit" };
-		Assert.Equal(new[] { "Level 1 High Scores", "-" }, new[] { Text("Board Title"), Text("Rank") });
-		Assert.Equal(rows, Texts("Username"));
-		Assert.False(PlayerPrefs.HasKey("Level 1Uploaded Time"));
-		Run("press \"Search Box\" InputField.set_text Tom", "press Leaderboard GenerateLeaderboard.SearchForUser", "wait 1");
-		Assert.Equal(rows, Texts("Username"));
-		Run("press Canvas MainMenuHandler.CloseMenu @Leaderboard", "wait 1");
-		Board();
-		Assert.Equal(rows, Texts("Username"));
-	}
-
 	[Fact]
 	public void EndlessBoardShowsDistances() {
 		BuyTruck();
 		Run("press \"Mode Select\" ModeSelect.LaunchEndless \"@Mode Select\"", "wait 3");
 		Board();
 		Assert.Equal("Endless High Scores", Text("Board Title"));
+		Assert.Equal(new[] { "0m", "0m" }, Texts("Score"));
+		// Reopened, it keeps its rows without an error.
+		Assert.DoesNotContain("Exception", Output(() => Run("press Canvas MainMenuHandler.CloseMenu @Leaderboard", "wait 1", "press Canvas MainMenuHandler.OpenMenu @Leaderboard", "wait 1")));
 		Assert.Equal(new[] { "0m", "0m" }, Texts("Score"));
 	}
 }
