@@ -40,7 +40,8 @@ public static class EndlessScene {
 		track.bumpGain = 0.005f;
 		track.minDirection = new Vector3(-0.2f, 0, 1);
 		track.maxDirection = new Vector3(0.2f, 0, 1);
-		track.regenDistance = 300;
+		// Under one mesh's length (40 rings of 5 m), so the mesh under the truck is never the one moved ahead.
+		track.regenDistance = 150;
 		track.truck = frame.transform;
 		track.sceneryFrequency = 6;
 		track.obstacleFrequency = 15;

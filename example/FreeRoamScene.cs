@@ -196,9 +196,9 @@ public static class FreeRoamScene {
 		var sign = Obj("Turning Sign", new Vector3(30, 2, -30)).AddComponent<customLook>();
 		sign.target = frame.transform;
 		sign.chooseLook = Vector3.up;
-		// The map fades in from black, and back out after the delay, as the splash did.
-		var fadeIn = Make.Ui("Splash Canvas", null).AddComponent<SplashFade>();
-		fadeIn.fadeImage = Make.Image("Splash Fade", fadeIn.transform);
+		// The map's name, an object of its own that its fade shows from black and hides again after the delay.
+		var fadeIn = Make.Text("Map Name", canvas, SceneManager.GetActiveScene().name).gameObject.AddComponent<SplashFade>();
+		fadeIn.fadeImage = Make.Image("Map Name Fade", fadeIn.transform);
 		fadeIn.fadeSpeed = 1;
 		fadeIn.fadeDelay = 3;
 		// A level sent to the game server, with its result shown.
@@ -259,5 +259,23 @@ public static class FreeRoamScene {
 		ambience.volumeRange = new Vector2(0.5f, 1);
 		ambience.timeRange = new Vector2(5, 15);
 		ambience.source = ambience.gameObject.AddComponent<AudioSource>();
+
+		// Map 2 is played at night: its day and night scenery swapped, rain, the headlights on, the sun's disc hidden.
+		var night = world.gameObject.AddComponent<NightMode>();
+		night.mainStuff = Obj("Day Scenery");
+		night.nightStuff = Make.Obj("Night Scenery", world, false);
+		night.rain = Make.Obj("Rain", world, false);
+		night.ambientSounds = ambience.gameObject;
+		night.sun = Obj("Sun Disc", Vector3.zero, sun.transform);
+		night.headLights = truck.GetComponentInChildren<TruckControls>().headLights;
+		night.mainCam = cam.GetComponent<Camera>();
+		night.light = sun;
+		night.fogColor = new Color(0.1f, 0.1f, 0.15f);
+		night.skyColor = new Color(0.05f, 0.05f, 0.1f);
+		night.terraianMat = Make.Material("Terrain");
+		night.objectsMat = Make.Material("Objects");
+		GetTruckParts parts = truck.GetComponentInChildren<GetTruckParts>();
+		night.wheels = parts.rightTires.Concat(parts.leftTires).Select(t => t.GetComponent<MeshCollider>()).ToArray();
+		night.rainMat = new PhysicMaterial { name = "Rain" };
 	}
 }

@@ -168,6 +168,10 @@ public static class MainScene {
 		Txt("No Vehicle Text", play.noVehicleWarning, "Buy a truck at the dealer first");
 		Image piracy = Menu("Piracy Menu");
 		Txt("Piracy Text", piracy, "Please download the game from the store");
+		OpenURL storeLink = Obj("Store Button", piracy).AddComponent<OpenURL>();
+		storeLink.deviceType = true;
+		storeLink.androidURL = "http://play.truckgame.example/";
+		storeLink.iosURL = "http://apps.truckgame.example/";
 		InstallCheck install = analytics.gameObject.AddComponent<InstallCheck>();
 		install.piracyMenu = piracy.gameObject;
 		install.analytics = analytics;
@@ -367,6 +371,8 @@ public static class MainScene {
 		orbit.heightSpeed = 0.01f;
 		orbit.rotationLookOffset = 1;
 		share.camControls = orbit;
+		// The picture button both takes the picture and shares it, inside the border's moment.
+		booth.gameObject.AddComponent<SharingSystem>();
 		share.rSteer = controls.steeringHubs[0];
 		share.lSteer = controls.steeringHubs[1];
 

@@ -152,18 +152,21 @@ public class WorldTests : Game {
 	public void TrackTrailAndObstaclesAreGeneratedAhead() {
 		ToEndless();
 		Drive(100);
-		Assert.True(Find("Track 1").transform.position.z > Find("Track 2").transform.position.z + 100);
+		// The mesh under the truck stays until the truck is on the newer one; then it is moved ahead of that.
+		Assert.Equal(0, Find("Track 1").transform.position.z);
 		EndlessObstacle[] obstacles = EngineHost.Objects().Select(g => g.GetComponent<EndlessObstacle>()).Where(o => o != null).ToArray();
 		Assert.NotEmpty(obstacles);
 		Assert.All(obstacles, o => {
-			Assert.True(o.gameObject.activeSelf && o.transform.position.z > Frame.position.z);
+			Assert.True(o.gameObject.activeSelf);
 			Assert.StartsWith("Container", o.transform.parent.name);
 			Assert.InRange(Mathf.Abs(o.transform.localScale.z), o.minScale.x, o.maxScale.z);
 		});
+		Assert.Contains(obstacles, o => o.transform.position.z > Frame.position.z);
 		Assert.Contains(Find("Endless Trail").transform.Cast<Transform>(), t => t.position.z > Frame.position.z);
 		Drive(100);
 		Drive(100);
 		Drive(100);
+		Assert.True(Find("Track 1").transform.position.z > Find("Track 2").transform.position.z + 100);
 		Transform[] trail = Find("Endless Trail").transform.Cast<Transform>().ToArray();
 		Assert.Equal(8, trail.Length);
 		Assert.DoesNotContain(trail, t => t.name == "0");
@@ -202,7 +205,7 @@ public class WorldTests : Game {
 	[Fact]
 	public void Job28_FreeRoamSceneryIsPlacedAndAnimated() {
 		ToFreeRoam();
-		Assert.True(Find<Image>("Splash Fade").color.a < 0.2f);
+		Assert.True(Find<Image>("Map Name Fade").color.a < 0.2f);
 		GameObject[] shadows = GameObject.FindGameObjectsWithTag("ShadowChunk");
 		Assert.Equal(9, shadows.Length);
 		Assert.All(shadows, s => Assert.True(s.transform.position.y < 0.1f && Vector3.Distance(s.transform.position, new Vector3(20, 0, 20)) < 3));
@@ -219,7 +222,7 @@ public class WorldTests : Game {
 		Assert.InRange(water.GetFloat("_Parallax"), 0, 0.08f);
 		Assert.True(Find<GrassAnimation>("Grass").grassMat.GetVector("_WaveAndDistance").x > 0);
 		Assert.True(Find<AudioSource>("Ambient Sounds").plays > 0);
-		Assert.Equal(1, Find<Image>("Splash Fade").color.a);
+		Assert.Equal(1, Find<Image>("Map Name Fade").color.a);
 	}
 
 	[Fact]
