@@ -26,9 +26,10 @@ public static class MainScene {
 		ScreenSpaceAmbientOcclusion ao = camObject.AddComponent<ScreenSpaceAmbientOcclusion>();
 		MonoBehaviour colorCorrection = camObject.AddComponent<MonoBehaviour>(); // the colour correction effect
 		camObject.AddComponent<targetFrameRate>().frameRateTarget = 60;
-		// A phone: the ambient occlusion (behaviour 1) and the barn details are off, the blob shadow on; the graphics
-		// setting, applied next, may turn the occlusion on again.
+		// On a phone the ambient occlusion (behaviour 1) and the barn details are off, the blob shadow on; on a PC all
+		// are the other way. The graphics setting, applied next, may turn the occlusion on again.
 		PcMode pcMode = camObject.AddComponent<PcMode>();
+		pcMode.pcMode = Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer;
 		pcMode.screenEffects = camObject;
 		pcMode.scriptIndex = new[] { 1 };
 		pcMode.objects = new[] { details };

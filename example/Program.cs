@@ -12,6 +12,7 @@ public static class Program {
 	public static void Main() {
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Application.platform = Enum.Parse<RuntimePlatform>(Environment.GetEnvironmentVariable("TRUCK_PLATFORM") ?? "Android");
 		Scenes.Start(Environment.GetEnvironmentVariable("TRUCK_DATA") ?? "PlayerData");
 		EngineHost.Run(1);
 		string line;
