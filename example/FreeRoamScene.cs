@@ -261,21 +261,11 @@ public static class FreeRoamScene {
 		ambience.source = ambience.gameObject.AddComponent<AudioSource>();
 
 		// Map 2 is played at night: its day and night scenery swapped, rain, the headlights on, the sun's disc hidden.
-		var night = world.gameObject.AddComponent<NightMode>();
+		GetTruckParts parts = truck.GetComponentInChildren<GetTruckParts>();
+		MeshCollider[] tires = parts.rightTires.Concat(parts.leftTires).Select(t => t.GetComponent<MeshCollider>()).ToArray();
+		NightMode night = LevelScene.Night(world, truck.GetComponentInChildren<TruckControls>(), cam.GetComponent<Camera>(), sun, tires);
 		night.mainStuff = Obj("Day Scenery");
-		night.nightStuff = Make.Obj("Night Scenery", world, false);
-		night.rain = Make.Obj("Rain", world, false);
 		night.ambientSounds = ambience.gameObject;
 		night.sun = Obj("Sun Disc", Vector3.zero, sun.transform);
-		night.headLights = truck.GetComponentInChildren<TruckControls>().headLights;
-		night.mainCam = cam.GetComponent<Camera>();
-		night.light = sun;
-		night.fogColor = new Color(0.1f, 0.1f, 0.15f);
-		night.skyColor = new Color(0.05f, 0.05f, 0.1f);
-		night.terraianMat = Make.Material("Terrain");
-		night.objectsMat = Make.Material("Objects");
-		GetTruckParts parts = truck.GetComponentInChildren<GetTruckParts>();
-		night.wheels = parts.rightTires.Concat(parts.leftTires).Select(t => t.GetComponent<MeshCollider>()).ToArray();
-		night.rainMat = new PhysicMaterial { name = "Rain" };
 	}
 }

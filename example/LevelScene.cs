@@ -58,21 +58,10 @@ public static class LevelScene {
 		snow.particleColor = new Color(0.9f, 0.9f, 0.95f);
 		snow.wheels = tires;
 		snow.snow = new PhysicMaterial { name = "Snow" };
-		var night = world.gameObject.AddComponent<NightMode>();
+		NightMode night = Night(world, controls, camera, light, tires);
 		night.mainStuff = snow.mainMesh;
-		night.nightStuff = Scenery("Night Terrain", false);
-		night.rain = Scenery("Rain", false);
 		night.ambientSounds = snow.ambientSounds;
 		night.sun = snow.sun;
-		night.headLights = controls.headLights;
-		night.mainCam = camera;
-		night.light = light;
-		night.fogColor = new Color(0.1f, 0.1f, 0.15f);
-		night.skyColor = new Color(0.05f, 0.05f, 0.1f);
-		night.terraianMat = Make.Material("Terrain");
-		night.objectsMat = Make.Material("Objects");
-		night.wheels = tires;
-		night.rainMat = new PhysicMaterial { name = "Rain" };
 		world.gameObject.AddComponent<SandTires>();
 
 		var sounds = Make.Add<WorldCollideSounds>("World Sounds");
@@ -346,6 +335,24 @@ public static class LevelScene {
 		edit.leftControls = left;
 		edit.gearChanger = (RectTransform)controls.gearPosition.parent;
 		edit.scaleSlider = Make.Ui("Button Scale", settings.transform).AddComponent<Slider>();
+	}
+
+	// The night, as the levels and the free-roam maps have it: its terrain and rain, the headlights, a dark sky and fog, and
+	// the rain's grip on the tyres. The scene gives what the night hides.
+	internal static NightMode Night(Transform world, TruckControls controls, Camera camera, Light light, MeshCollider[] tires) {
+		var night = world.gameObject.AddComponent<NightMode>();
+		night.nightStuff = Make.Obj("Night Terrain", world, false);
+		night.rain = Make.Obj("Rain", world, false);
+		night.headLights = controls.headLights;
+		night.mainCam = camera;
+		night.light = light;
+		night.fogColor = new Color(0.1f, 0.1f, 0.15f);
+		night.skyColor = new Color(0.05f, 0.05f, 0.1f);
+		night.terraianMat = Make.Material("Terrain");
+		night.objectsMat = Make.Material("Objects");
+		night.wheels = tires;
+		night.rainMat = new PhysicMaterial { name = "Rain" };
+		return night;
 	}
 
 	// The high-score menu, from the game server; the endless scene has one too.
