@@ -29,6 +29,7 @@ public class GenerateLeaderboard : MonoBehaviour
     public float resetSpeed;
 
     bool waitForScore = false;
+    Coroutine upload;
     string levelName;
 
     /// <summary>
@@ -62,7 +63,7 @@ public class GenerateLeaderboard : MonoBehaviour
                 string user = ((PlayerPrefs.GetString("UserName")));
                 string truck = ((PlayerPrefs.GetString(levelName + "Truck")));
                 float time = PlayerPrefs.GetFloat(levelName + "Time");
-                StartCoroutine(onlineScores.UploadScore(user, levelName, time, truck));
+                upload = StartCoroutine(onlineScores.UploadScore(user, levelName, time, truck));
                 waitForScore = true;
             }
             #endregion
@@ -78,7 +79,7 @@ public class GenerateLeaderboard : MonoBehaviour
                 string user = ((PlayerPrefs.GetString("UserName")));
                 string truck = ((PlayerPrefs.GetString("MoabEndlessTruck")));
                 float time = PlayerPrefs.GetInt("MoabEndlessScore");
-                StartCoroutine(onlineScores.UploadScore(user, levelName, time, truck));
+                upload = StartCoroutine(onlineScores.UploadScore(user, levelName, time, truck));
                 waitForScore = true;
             }
         }
@@ -87,8 +88,8 @@ public class GenerateLeaderboard : MonoBehaviour
 
     void StartStuff()
     {
-        // Scores are fetched only once any pending upload has succeeded, so the list includes the
-        // new result.
+        // Scores are fetched only once any pending upload has ended, so the list includes the new
+        // result when it succeeded.
         if (!waitForScore || waitForScore && onlineScores.scoreSuccess)
         {
             print("Getting Online Scores");
@@ -125,14 +126,12 @@ public class GenerateLeaderboard : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls each frame until the upload flag is set; it never stops if the upload fails.
+    /// Waits for the upload to end; the scores are fetched whether or not it succeeded.
     /// </summary>
     IEnumerator WaitForUpload()
     {
-        while (!onlineScores.scoreSuccess)
-        {
-            yield return new WaitForEndOfFrame();
-        }
+        yield return upload;
+        waitForScore = false;
         
         StartStuff();
 
@@ -253,7 +252,7 @@ public class GenerateLeaderboard : MonoBehaviour
             {
                 // Times are seconds, e.g. "75.5" shows as 1:15:500; minutes above 59 wrap since
                 // TimeSpan.Minutes excludes hours.
-                TimeSpan timeSpan = TimeSpan.FromSeconds(float.Parse(onlineScores.Scores[i]));
+                TimeSpan timeSpan = TimeSpan.FromSeconds(float.Parse(onlineScores.Scores[i], System.Globalization.CultureInfo.InvariantCulture));
                 scoreText.text = string.Format("{0}:{1}:{2:000}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
             }
             else

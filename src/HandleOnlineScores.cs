@@ -31,9 +31,8 @@ public class HandleOnlineScores : MonoBehaviour {
 		form.AddField ("UserName", UserName);
 		form.AddField ("UID", PlayerPrefs.GetString ("GUID"));
 		form.AddField ("Level", Level);
-		// Score.ToString() follows the current culture, so the decimal separator in the posted
-		// text can differ between devices.
-		form.AddField ("Score", Score.ToString ());
+		// Posted with a '.' decimal separator on every device, as the server sends scores back.
+		form.AddField ("Score", Score.ToString (System.Globalization.CultureInfo.InvariantCulture));
 		form.AddField ("Truck", Truck);
 
 		string url = "http://scores.example/TruckTrials2_5/SubmitScore.php";
@@ -128,6 +127,8 @@ public class HandleOnlineScores : MonoBehaviour {
 		if(getHighscores.error != null)
 		{
 			print ("Error: " + getHighscores.error);
+			UserNames = Scores = Trucks = new string[0];
+			finished = true;
 		}
 		else
 		{
@@ -154,7 +155,7 @@ public class HandleOnlineScores : MonoBehaviour {
 				// The local player's name, best and truck are appended to the end of the matching
 				// lists so they sort into the server rows.
 				slabs[2] +=  ";" + UserName;
-				slabs[0] += ";" + storedScore;
+				slabs[0] += ";" + storedScore.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				slabs[1] +=  ";" + storedTruck;
 
 				print (slabs[2]);
@@ -182,8 +183,8 @@ public class HandleOnlineScores : MonoBehaviour {
 
 			// Exchange sort over all pairs, moving names and trucks with their scores. Outside
 			// scene 3 it ends with the lowest score (fastest time) first; scene 3 swaps the
-			// operands, so the highest score comes first. float.Parse throws on any entry that is
-			// not a number.
+			// operands, so the highest score comes first. float.Parse reads '.' decimals on every
+			// device and throws on any entry that is not a number.
 			if(Action == "GetUser")
 			{
 				//Do Sorting
@@ -192,8 +193,8 @@ public class HandleOnlineScores : MonoBehaviour {
 
 					for(int r = 0; r < Scores.Length; r++)
 					{
-						float a = float.Parse(Scores[r]);
-						float b = float.Parse(Scores[p]);
+						float a = float.Parse(Scores[r], System.Globalization.CultureInfo.InvariantCulture);
+						float b = float.Parse(Scores[p], System.Globalization.CultureInfo.InvariantCulture);
 						
 						if(Application.loadedLevel == 3)
 						{
@@ -222,8 +223,6 @@ public class HandleOnlineScores : MonoBehaviour {
 			}
 
 
-			// On a request error finished stays false, so a caller waiting on it waits
-			// indefinitely.
 			if(UserNames.Length > 0)
 			{
 				finished = true;

@@ -68,6 +68,7 @@ public class SharingSystem : MonoBehaviour {
 
 			int size = 1;
 			Texture2D tex = new Texture2D(Screen.height*size, Screen.height*size);
+			Destroy(tex);
 			tex = ScreenCapture.CaptureScreenshotAsTexture(size);
 			
 			// Crops a centred square of side Screen.height. At 1920x1080, diff is 420, keeping
@@ -75,6 +76,7 @@ public class SharingSystem : MonoBehaviour {
 			// capture.
 			int diff = (Screen.width - Screen.height)/2*size;
 			Color[] pix = tex.GetPixels(diff, 0, Screen.height*size, Screen.height*size);
+			Destroy(tex);
 
 			// Forces alpha to 1 so the encoded PNG is fully opaque.
 			for(int i=0; i<pix.Length; ++i)
@@ -86,6 +88,7 @@ public class SharingSystem : MonoBehaviour {
 			tex.SetPixels(pix);
 			
 			imageBytes = tex.EncodeToPNG();
+			Destroy(tex);
 			
 			imagePath = Application.persistentDataPath + "/ShareImage.png";
 			// Each share overwrites the same file.

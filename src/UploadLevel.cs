@@ -5,7 +5,7 @@ public class UploadLevel : MonoBehaviour {
     public UILabel text;
     /// <summary>
     /// Posts the three fields as a form and shows the result on text. An error is also printed and
-    /// shown in red.
+    /// shown in red; a success is shown in white.
     /// </summary>
     public IEnumerator UploadALevel(string UserName, string LevelName, string LevelInfo)
     {
@@ -26,7 +26,10 @@ public class UploadLevel : MonoBehaviour {
             text.color = Color.red;
         }
         else
+        {
             text.text = "Upload Complete!";
+            text.color = Color.white;
+        }
     }
 
 }
