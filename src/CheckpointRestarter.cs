@@ -16,6 +16,12 @@ public class CheckpointRestarter : MonoBehaviour {
 		checkPos = new Vector3[saveAmount];
 		checkRot = new Vector3[saveAmount];
 		camPos = new Vector3[saveAmount];
+		//slots not yet recorded hold the starting place, not the origin
+		for (int i = 0; i < saveAmount; i++) {
+			checkPos[i] = vehicle.position;
+			checkRot[i] = vehicle.rotation.eulerAngles;
+			camPos[i] = mainCam.position;
+		}
 	}
 
 
@@ -233,8 +239,10 @@ public class CheckpointRestarter : MonoBehaviour {
 	}
     //stop rewind and set values
 	public void StopRewind(){
-		//decrease amount of rewinds and refresh game values
-		PlayerPrefs.SetInt("Rewinds",PlayerPrefs.GetInt ("Rewinds")-1);
+		//decrease amount of rewinds if the vehicle can be placed here and refresh game values
+		if (canRespawn) {
+			PlayerPrefs.SetInt("Rewinds",PlayerPrefs.GetInt ("Rewinds")-1);
+		}
 		amountOfRewinds.text = "x"+PlayerPrefs.GetInt ("Rewinds");
 		vehicle.GetComponent<Rigidbody> ().velocity = Vector3.zero;
 		vehicle.GetComponent<Rigidbody> ().angularVelocity = Vector3.zero;

@@ -243,9 +243,12 @@ public class LevelPlay : MonoBehaviour {
 			{
 				if(vehicle.velocity.magnitude < 0.02f)
 				{
-					// The check runs 4 s after the truck stops moving. Any movement cancels it, so
-					// only a continuous stop gets penalized.
-					Invoke("CheckVelocity", 4);
+					// The check runs 4 s after the truck stops moving, one at a time. Any movement
+					// cancels it, so only a continuous stop gets penalized.
+					if(!IsInvoking("CheckVelocity"))
+					{
+						Invoke("CheckVelocity", 4);
+					}
 				}
 				else
 				{

@@ -333,6 +333,48 @@ public class RaceTests : Game {
 		Assert.Equal(14, Pref("Rewinds"));
 	}
 
+	// Refused where a cone blocks the truck, a rewind spends none; the one then taken spends one.
+	[Fact]
+	public void RewindRefusedWhereBlockedSpendsNone() {
+		ToLevels();
+		PlayTile();
+		SetOff();
+		DriveTo(45, 5);
+		Run("velocity \"Cone 1\" 4.5 0 0", "wait 1", "velocity \"Cone 1\" 0 0 0");
+		StartRewind();
+		Slide(9);
+		Run("press Rewind CheckpointRestarter.StopRewind", "press Rewind CheckpointRestarter.StopRewind");
+		Assert.True(Find("Rewind Controls").activeSelf);
+		Assert.Equal(15, Pref("Rewinds"));
+		Slide(29);
+		Run("press Rewind CheckpointRestarter.StopRewind");
+		Assert.Equal(14, Pref("Rewinds"));
+	}
+
+	// Still for most of the last 6 s, the slider's start holds where the race began, not the origin.
+	[Fact]
+	public void RewindPastThePositionsRecordedKeepsToTheStart() {
+		ToLevels();
+		PlayTile();
+		Vector3 cam = Find("Main Camera").transform.position;
+		SetOff();
+		Run("velocity \"Truck Frame\" 0 0 0", "wait 6");
+		StartRewind();
+		Slide(0);
+		Assert.Equal(cam, Find("Main Camera").transform.position);
+	}
+
+	// In game mode 1 a stop of over 4 s costs one penalty, not one a frame.
+	[Fact]
+	public void ModeOneLongStopCostsOnePenalty() {
+		PlayerPrefs.SetInt("GameMode", 1);
+		ToLevels();
+		PlayTile();
+		SetOff();
+		Run("velocity \"Truck Frame\" 0 0 0", "wait 5");
+		Assert.Equal("1", Text("Penalties"));
+	}
+
 	[Fact]
 	public void EndlessBoardShowsDistances() {
 		BuyTruck();
