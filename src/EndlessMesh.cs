@@ -88,8 +88,8 @@ public class EndlessMesh : MonoBehaviour
                 GenerateMesh(extrudedMesh1, mCollider1);
                 nextMesh = 2;
 
-                reflectionProbe.position = extrudedMesh2.transform.position + currentPos;
-                clouds.position = extrudedMesh2.transform.position + currentPos;
+                reflectionProbe.position = extrudedMesh1.transform.position + currentPos;
+                clouds.position = extrudedMesh1.transform.position + currentPos;
 
                 startArea.position = extrudedMesh2.transform.position;
                 // oldScale2 stays 0 until mesh2 has been rebuilt once, so on the first rebuild

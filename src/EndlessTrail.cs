@@ -39,8 +39,8 @@ public class EndlessTrail : MonoBehaviour
 
 
 		// Distance is measured in a straight line from the origin, and at most one group is
-		// advanced per spawn.
-		if (Vector3.Distance(Vector3.zero, spawnLocation) > trailGroups[currentGroup].distance)
+		// advanced per spawn; the last group stays once reached.
+		if (currentGroup < trailGroups.Length - 1 && Vector3.Distance(Vector3.zero, spawnLocation) > trailGroups[currentGroup].distance)
 		{
 			currentGroup++;
 		}

@@ -167,6 +167,8 @@ public class WorldTests : Game {
 		Drive(100);
 		Drive(100);
 		Assert.True(Find("Track 1").transform.position.z > Find("Track 2").transform.position.z + 100);
+		// The clouds go to the far end of the track, that of the mesh moved ahead.
+		Assert.True(Find("Clouds").transform.position.z > Find("Track 1").transform.position.z + 100);
 		Transform[] trail = Find("Endless Trail").transform.Cast<Transform>().ToArray();
 		Assert.Equal(8, trail.Length);
 		Assert.DoesNotContain(trail, t => t.name == "0");
