@@ -40,6 +40,7 @@ public class LevelComplete : MonoBehaviour {
 	public float damageMult;
 
 	private int startCoins;
+	private float startDelay;
 
 	public Image messageBox;
 	public Text messageText;
@@ -66,6 +67,9 @@ public class LevelComplete : MonoBehaviour {
 
 	void OnEnable()
 	{
+		// A click during an earlier reveal zeroed the delay; each end screen starts from the one set.
+		if(startDelay == 0) startDelay = textAnimDelay;
+		textAnimDelay = startDelay;
 		int curr = selectionHandler.GetCurrent()+1;
 		// Example: with 10 levels, finishing index 9 gives 10, clamped to 9 so the saved position
 		// stays a valid index.
@@ -91,9 +95,6 @@ public class LevelComplete : MonoBehaviour {
 		// counter animates up from this value.
 		startCoins = PlayerPrefs.GetInt("Money");
 		StartCoroutine(EndLevelDisplay());
-		// SnowComplete is reset to 0 just before it is tested, so the snow check below passes each
-		// time the last snow level is finished.
-		PlayerPrefs.SetInt ("SnowComplete", 0);
 		if(PlayerPrefs.GetInt("SnowMode") == 1 && selectionHandler.GetCurrent() == selectionGen.levels.Length - 1 && PlayerPrefs.GetInt("SnowComplete") != 1)
 		{
 			analytics.UpdateValue("Completed Snow Levels");
@@ -113,7 +114,7 @@ public class LevelComplete : MonoBehaviour {
 
 	void Update()
 	{
-		// A click zeroes the delay, so every later wait in EndLevelDisplay finishes at once; the
+		// A click zeroes the delay, so every later wait of this EndLevelDisplay finishes at once; the
 		// two 0.1 s coin steps are fixed.
 		if(Input.GetMouseButtonDown(0))
 		{
@@ -172,6 +173,7 @@ public class LevelComplete : MonoBehaviour {
 		{
 			baseCoins = winCoins;
 		}
+		bonusCoins = 0;
 		if(levelStats.penalties == 0)
 		{
 

@@ -32,7 +32,7 @@ public class PlayGame : MonoBehaviour {
 			moveCam = true;
 			// Rotation rate scaled by angle left per unit distance so rotation and movement finish
 			// together.
-			diff = Mathf.Abs(camTransform.eulerAngles.y - 180)/Mathf.Abs((camTransform.position - new Vector3(0,12,-11)).magnitude);
+			diff = Mathf.Abs(camTransform.eulerAngles.y - 180)/Mathf.Abs((camTransform.position - new Vector3(0,13,-11.4f)).magnitude);
 			PlayerPrefs.SetInt("FromMenu",1);
 		}else{
 			StartCoroutine(transition.MenuSetActive(true,noVehicleWarning));

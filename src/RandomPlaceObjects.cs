@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 //used to scatter objects in a certain range
 [ExecuteInEditMode]
@@ -31,8 +32,8 @@ public class RandomPlaceObjects : MonoBehaviour
     void PlaceObjects()
     {
         //checks the entire gameobject to avoid the terrain
-        //destroy immediate so the entire scene isn't built up and then deleted
-        foreach (Transform child in gameObject.GetComponentInChildren<Transform>())
+        //destroy immediate so the entire scene isn't built up and then deleted; over a copy of the children, which destroying shifts
+        foreach (Transform child in gameObject.GetComponentInChildren<Transform>().Cast<Transform>().ToArray())
         {
             if (!child.name.Contains("Terrain"))
             {

@@ -36,6 +36,7 @@ public class WaterMaterial : MonoBehaviour
     void Start()
     {
         startScale = waterMat.mainTextureScale;
+        currentScale = startScale;
         ChangeDirection();
         if (useScale)
         {
