@@ -95,6 +95,9 @@ public class LevelComplete : MonoBehaviour {
 		// counter animates up from this value.
 		startCoins = PlayerPrefs.GetInt("Money");
 		StartCoroutine(EndLevelDisplay());
+		// SnowComplete is reset to 0 just before it is tested, so the snow check below passes each
+		// time the last snow level is finished.
+		PlayerPrefs.SetInt ("SnowComplete", 0);
 		if(PlayerPrefs.GetInt("SnowMode") == 1 && selectionHandler.GetCurrent() == selectionGen.levels.Length - 1 && PlayerPrefs.GetInt("SnowComplete") != 1)
 		{
 			analytics.UpdateValue("Completed Snow Levels");

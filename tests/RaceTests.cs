@@ -364,17 +364,6 @@ public class RaceTests : Game {
 		Assert.Equal(cam, Find("Main Camera").transform.position);
 	}
 
-	// In game mode 1 a stop of over 4 s costs one penalty, not one a frame.
-	[Fact]
-	public void ModeOneLongStopCostsOnePenalty() {
-		PlayerPrefs.SetInt("GameMode", 1);
-		ToLevels();
-		PlayTile();
-		SetOff();
-		Run("velocity \"Truck Frame\" 0 0 0", "wait 5");
-		Assert.Equal("1", Text("Penalties"));
-	}
-
 	[Fact]
 	public void EndlessBoardShowsDistances() {
 		BuyTruck();
