@@ -222,6 +222,12 @@ public class GetTruckParts : MonoBehaviour {
 		truckScript.motorForce = finalMotorForce;
 		truckScript.updateCenterOfMass ();
 
+		// The last call's diff joints go, so each call leaves only the joints of the truck it shows.
+		foreach (ConfigurableJoint joint in tirejoints) {
+			if (joint) {
+				Destroy (joint);
+			}
+		}
 		if (chooseBody != 11 && upgrades [selectTruck].lockedDiffs == 1) {
 
 			ConfigurableJoint diffJoint1 = rightTires [0].AddComponent (typeof(ConfigurableJoint)) as ConfigurableJoint;
@@ -230,6 +236,8 @@ public class GetTruckParts : MonoBehaviour {
 			ConfigurableJoint diffJoint2 = rightTires [1].AddComponent (typeof(ConfigurableJoint)) as ConfigurableJoint;
 			diffJoint2.connectedBody = leftTires [1].GetComponent<Rigidbody> ();
 			diffJoint2.angularXMotion = ConfigurableJointMotion.Locked;	
+			tirejoints [0] = diffJoint1;
+			tirejoints [1] = diffJoint2;
 
 		}		
 
@@ -247,6 +255,7 @@ public class GetTruckParts : MonoBehaviour {
 		string thisTrucks = PlayerPrefs.GetString ("Trucks");
 		if (string.IsNullOrEmpty (thisTrucks) == false) {		
 			var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			bf.Binder = new SavedTypesBinder ();
 			var ms = new System.IO.MemoryStream(System.Convert.FromBase64String(thisTrucks));
 			upgrades = (List<TruckUpgrades>)bf.Deserialize(ms);						
 			if (upgrades.Count == 0) {
@@ -338,5 +347,25 @@ public class GetTruckParts : MonoBehaviour {
 			}
 		}
 
+	}
+
+	// The saved string can be edited on the device, so it may only build the saved trucks' own types
+	// (matched by name without assembly versions, as the formatter's own lookup reads them).
+	class SavedTypesBinder : System.Runtime.Serialization.SerializationBinder {
+		static readonly System.Type[] savedTypes = { typeof(List<TruckUpgrades>), typeof(TruckUpgrades), typeof(TruckUpgrades.myColor),
+			typeof(TruckUpgrades.installedPart), typeof(List<TruckUpgrades.installedPart>) };
+
+		public override System.Type BindToType (string assemblyName, string typeName) {
+			foreach (System.Type type in savedTypes) {
+				if (Unversioned (type.FullName) == Unversioned (typeName)) {
+					return type;
+				}
+			}
+			throw new System.Runtime.Serialization.SerializationException ("Not a saved truck type: " + typeName);
+		}
+
+		static string Unversioned (string name) {
+			return System.Text.RegularExpressions.Regex.Replace (name, @", (Version|Culture|PublicKeyToken)=[^,\]]*", "");
+		}
 	}
 }

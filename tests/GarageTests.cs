@@ -258,6 +258,9 @@ public class GarageTests : Game {
 		Assert.Equal((1, 0, 1, 1), (truck.alternateMeshes[0], truck.alternateMeshes[1], truck.beeds, truck.lockedDiffs));
 		Rigidbody left = Parts.leftTires[0].GetComponent<Rigidbody>();
 		Assert.Contains(Parts.rightTires[0].GetComponents<ConfigurableJoint>(), j => j.connectedBody == left);
+		Garage("SelectVehicle", "1");
+		Garage("SelectVehicle", "-1");
+		Assert.Single(Parts.rightTires[0].GetComponents<ConfigurableJoint>(), j => j.connectedBody == left);
 	}
 
 	[Fact]
