@@ -33,6 +33,7 @@ public class EditVehicle : MonoBehaviour {
     private int partNumber;
     private int indicatorSteps;
     private int currentlyInstalled;
+    private bool bodyPartsChanged;
     public Texture2D colorTex;
     public Slider rimColor;
     public Slider rimBrightness;
@@ -114,9 +115,13 @@ public class EditVehicle : MonoBehaviour {
     }
 
     void OnDisable() {
+        // Going inactive stops a running stat animation, so the next SetStats may start afresh.
+        animating = false;
         // Reloading the saved trucks drops any previewed but unbought parts, paint or body parts,
-        // so leaving the menu never keeps free changes.
+        // so leaving the menu never keeps free changes; no part or beadlock preview is left pending.
         parts.loadTrucks();
+        partNumber = currentlyInstalled;
+        currentBead = installedBead;
         if (currentImage) {
             currentImage.sprite = buttonBase;
         }
@@ -232,9 +237,9 @@ public class EditVehicle : MonoBehaviour {
 
     private void SetPartNumber(int editPart) {
         partCount.rectTransform.localScale = Vector3.one * .3f;
-        // Throws away an unbought part or beadlock preview left from the last category before
-        // switching.
-        if (partNumber != currentlyInstalled || currentBead != installedBead) {
+        // Throws away an unbought part, beadlock or body part preview left from the last category
+        // before switching.
+        if (partNumber != currentlyInstalled || currentBead != installedBead || bodyPartsChanged) {
             parts.loadTrucks();
         }
         // Any nonzero paint cost means there is an unbought paint preview, so the saved colours
@@ -320,6 +325,7 @@ public class EditVehicle : MonoBehaviour {
 
     public void EnableColor() {
         if (!colorChanger.gameObject.activeSelf) {
+            DropPreviews();
             StartCoroutine(transition.MenuSetActive(true, colorChanger));
             if (partCountParent.gameObject.activeSelf) {
                 StartCoroutine(transition.MenuSetActive(false, partCountParent));
@@ -456,6 +462,7 @@ public class EditVehicle : MonoBehaviour {
 
     public void EnableBodyKit() {
         if (!bodyKitSelection.gameObject.activeSelf) {
+            DropPreviews();
             StartCoroutine(transition.MenuSetActive(true, bodyKitSelection));
             if (partCountParent.gameObject.activeSelf) {
                 StartCoroutine(transition.MenuSetActive(false, partCountParent));
@@ -500,14 +507,13 @@ public class EditVehicle : MonoBehaviour {
         bodyPartCostText.text = partPrice.ToString();
 
         if (i > 0) {
-            // currentlyInstalled holds 1 or 0 here to mark that body parts have changed.
-            // SetPartNumber then reads it as not matching and reloads the trucks.
-            currentlyInstalled = 1;
+            // Marks that body parts have changed, so SetPartNumber reloads the trucks.
+            bodyPartsChanged = true;
             if (!bodyPartInstall.gameObject.activeSelf) {
                 StartCoroutine(transition.MenuSetActive(true, bodyPartInstall));
             } 
         } else {
-            currentlyInstalled = 0;
+            bodyPartsChanged = false;
             if (bodyPartInstall.gameObject.activeSelf) {
                 StartCoroutine(transition.MenuSetActive(false, bodyPartInstall));
             } 
@@ -544,6 +550,7 @@ public class EditVehicle : MonoBehaviour {
     }
 
     public void EnableBeadlock() {
+        DropPreviews();
         beadInstall.gameObject.SetActive(false);
         int currentVehicle = PlayerPrefs.GetInt("SelectedVehicle");
         installedBead = parts.upgrades[currentVehicle].beeds;
@@ -595,6 +602,7 @@ public class EditVehicle : MonoBehaviour {
     }
 
     public void EnableDiff() {
+        DropPreviews();
         int currentVehicle = PlayerPrefs.GetInt("SelectedVehicle");
         // Vehicle type 11 never opens the differential menu.
         if (parts.upgrades[currentVehicle].vehicleType == 11) {
@@ -664,6 +672,22 @@ public class EditVehicle : MonoBehaviour {
         speedMeter.rectTransform.sizeDelta = new Vector2(speed, speedDelta.y);
         powerUpgradeMeter.rectTransform.sizeDelta = new Vector2(power + powerU, powerDelta.y);
         speedUpgradeMeter.rectTransform.sizeDelta = new Vector2(speed + speedU, speedDelta.y);
+    }
+
+    /// <summary>
+    /// Steps an unbought part preview back to the installed part and puts back the installed
+    /// beadlock, so a purchase in the menu being opened cannot save them with its own.
+    /// </summary>
+    private void DropPreviews() {
+        if (partNumber != currentlyInstalled) {
+            ChangePart(currentlyInstalled - partNumber);
+        }
+        if (currentBead != installedBead) {
+            parts.upgrades[current].beeds = installedBead;
+            currentBead = installedBead;
+            parts.ChangeBeeds();
+            beadInstall.gameObject.SetActive(false);
+        }
     }
 
     private void NotEnoughMoneys() {

@@ -56,6 +56,8 @@ public class Garage : MonoBehaviour {
 	}
 	void OnDisable(){
 		disabling = true;
+		// Going inactive stops a running stat animation, so the next SetStats may start afresh.
+		animating = false;
 		// While the blocker is up, reset to the last owned truck so the next enable does not start
 		// on the purchase slot.
 		if(buttonBlocker.activeSelf){
@@ -100,10 +102,10 @@ public class Garage : MonoBehaviour {
 		StartCoroutine(transition.MenuSetActive(false,sellMenu));
 		int selected = PlayerPrefs.GetInt("SelectedVehicle");
 
-		// SelectedVehicle is moved back one so it still points inside the shortened list (or to -1
-		// when it was 0).
+		// SelectedVehicle is moved back one so it still points inside the shortened list; selling
+		// truck 0 keeps 0 while trucks remain, and gives -1 when none are left.
 		trucks.upgrades.RemoveAt(selected);
-		PlayerPrefs.SetInt("SelectedVehicle",selected-1);
+		PlayerPrefs.SetInt("SelectedVehicle",selected == 0 && trucks.upgrades.Count > 0 ? 0 : selected-1);
 		if(trucks.upgrades.Count == 0){
 			truckBase.SetActive(false);
 		}else{
@@ -111,9 +113,12 @@ public class Garage : MonoBehaviour {
 		}
 		trucks.saveTrucks();
 		StartCoroutine(SetStats());
-		// With nothing left, stepping right clamps to the purchase slot and shows the dealer icon.
+		// With nothing left, stepping right clamps to the purchase slot and shows the dealer icon;
+		// else the labels show the truck now selected.
 		if(trucks.upgrades.Count == 0){
 			SelectVehicle(1);
+		}else{
+			SelectVehicle(0);
 		}
 	}
 

@@ -263,6 +263,78 @@ public class GarageTests : Game {
 		Assert.Single(Parts.rightTires[0].GetComponents<ConfigurableJoint>(), j => j.connectedBody == left);
 	}
 
+	// The Scout, then the Goliath (85000, power 950), which the garage shows.
+	static void BuyScoutAndGoliath() {
+		PlayerPrefs.SetInt("Money", 100000);
+		BuyTruck();
+		Menu("Vehicle Purchase");
+		Dealer("ChangeTruck", "-1");
+		Dealer("PurchaseTruck");
+		Run("wait 2");
+	}
+
+	[Fact]
+	public void SellingTheFirstOfTwoTrucksSelectsAndShowsTheOther() {
+		BuyScoutAndGoliath();
+		Garage("SelectVehicle", "-1");
+		Garage("EnableSellMenu", "1");
+		Garage("SellYes");
+		Assert.Equal(0, Selected);
+		Assert.Equal("Goliath", Text("Garage Model"));
+		Garage("EnableSellMenu", "1");
+		Assert.Equal("59500", Text("Sell Price"));  // 85000 * 0.7
+	}
+
+	[Fact]
+	public void GarageMetersMoveAgainAfterTheMenuClosedMidAnimation() {
+		BuyScoutAndGoliath();
+		Run("press \"Vehicle Select\" Garage.SelectVehicle -1", "press Canvas MainMenuHandler.SwitchMenus \"@Vehicle Edit\"", "wait 2");
+		Menu("Vehicle Select");
+		Garage("SelectVehicle", "1");
+		Assert.Equal(237.5f, Find<Image>("Garage Power").rectTransform.sizeDelta.x, 0);  // 950 / 4
+	}
+
+	[Fact]
+	public void EditorMetersMoveAgainAfterTheMenuClosedMidAnimation() {
+		BuyTruck();
+		Menu("Vehicle Edit");
+		Category("Engine");
+		Run("press Canvas MainMenuHandler.SwitchMenus \"@Vehicle Select\"", "wait 0.2", "press \"Vehicle Edit\" EditVehicle.ChangePart 4", "wait 2");
+		Menu("Vehicle Edit");
+		Category("Engine");
+		Edit("ChangePart", "1");
+		Assert.Equal(125, Find<Image>("Edit Power Upgrade").rectTransform.sizeDelta.x, 0);  // (400 + 100) / 4
+	}
+
+	[Fact]
+	public void PaintBoughtAfterAnUnboughtTyrePreviewLeavesTheTyre() {
+		BuyTruck();
+		Menu("Vehicle Edit");
+		Category("Tires");
+		Edit("ChangePart", "3");
+		Edit("EnableColor");
+		Edit("ChangeCarColor");
+		Edit("BuyPaint");
+		Menu("Vehicle Select");
+		Assert.Equal((0, 5000 - 500), (Parts.upgrades[0].tires, Money));
+	}
+
+	[Fact]
+	public void UnboughtBodyPartsGoWhenTheNextCategoryFollowsOneAtPartOne() {
+		BuyTruck();
+		Menu("Vehicle Edit");
+		Category("Suspension");
+		Edit("ChangePart", "1");
+		Edit("InstallPart");
+		Edit("EnableBodyKit");
+		Edit("ToggleBodyPart", "0");
+		Category("Engine");
+		Edit("ChangePart", "1");
+		Edit("InstallPart");
+		Menu("Vehicle Select");
+		Assert.Equal(0, Parts.upgrades[0].alternateMeshes[0]);
+	}
+
 	[Fact]
 	public void PurchasesWithTooFewCoinsAreRefusedAndChangeNothing() {
 		BuyTruck();
