@@ -165,11 +165,10 @@ public class ImpactMeshDeform : MonoBehaviour {
                         // With strength -0.4 and a vertex halfway out, strEffected is -0.4 + 0.2 =
                         // -0.2.
                         float strEffected = this.strength - (this.strength * distanceInverse);
-                        // maxZDist is compared by absolute value but stored signed, so it is
-                        // negative whenever strength is; the joint test below uses Mathf.Abs for
-                        // that reason.
+                        // maxZDist keeps the largest absolute distance, whatever the sign of
+                        // strength.
                         if (Mathf.Abs(strEffected * deformVert.magnitude) > maxZDist) {         //Set the max collision event distance for breaking joints
-                            maxZDist = strEffected * deformVert.magnitude;
+                            maxZDist = Mathf.Abs(strEffected * deformVert.magnitude);
                         }
                         //Set the vertex to the new deformation location
                         float newX = meshes[m].meshVerts[v].x - deformVert.x * strEffected;

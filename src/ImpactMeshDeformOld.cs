@@ -88,15 +88,25 @@ public class ImpactMeshDeformOld : MonoBehaviour {
 	public void Reset () {
 		canDeform = false;
 		deformMesh.mesh.vertices = originalVerts;
-		hoodMesh.mesh.vertices = originalHoodVerts;
+		if (useSeperateHood == true) {
+			hoodMesh.mesh.vertices = originalHoodVerts;
+		}
 		deformMesh.mesh.RecalculateBounds ();
-		hoodMesh.mesh.RecalculateBounds ();
-		System.Array.Copy (originalColor, colorsArray, colorsArray.Length);
-		System.Array.Copy (originalHoodColor, hoodColorsArray, hoodColorsArray.Length);
-		hoodMesh.mesh.colors = hoodColorsArray;
-		deformMesh.mesh.colors = colorsArray;
+		if (useSeperateHood == true) {
+			hoodMesh.mesh.RecalculateBounds ();
+		}
+		if (useVertexShader == true) {
+			System.Array.Copy (originalColor, colorsArray, colorsArray.Length);
+			if (useSeperateHood == true) {
+				System.Array.Copy (originalHoodColor, hoodColorsArray, hoodColorsArray.Length);
+				hoodMesh.mesh.colors = hoodColorsArray;
+			}
+			deformMesh.mesh.colors = colorsArray;
+		}
 		meshVerts = deformMesh.mesh.vertices;
-		hoodVerts = hoodMesh.mesh.vertices;
+		if (useSeperateHood == true) {
+			hoodVerts = hoodMesh.mesh.vertices;
+		}
 		amountOfDamage = 0;
 		canDeform = true;
 	}

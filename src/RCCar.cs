@@ -56,7 +56,8 @@ public class RCCar : MonoBehaviour
 
         //scale the center of mass and halve the mass
         controller.mainRigidbody.centerOfMass = Vector3.Scale(controller.mainRigidbody.centerOfMass, smallScale);
-        // Mass is halved here and doubled in OnDisable, so the two calls must stay paired.
+        // Mass is halved here and doubled in OnDisable, and the centre of mass scaled back there,
+        // so the calls must stay paired.
         controller.mainRigidbody.mass = controller.mainRigidbody.mass / 2;
 
         mainChassis.gameObject.SetActive(true);
@@ -81,6 +82,7 @@ public class RCCar : MonoBehaviour
         wheel4.localScale = new Vector3(-1, -1, 1);
 
         controller.mainRigidbody.mass = controller.mainRigidbody.mass * 2;
+        controller.mainRigidbody.centerOfMass = Vector3.Scale(controller.mainRigidbody.centerOfMass, new Vector3(1 / smallScale.x, 1 / smallScale.y, 1 / smallScale.z));
 
         mainChassis.gameObject.SetActive(true);
         started = false;

@@ -34,9 +34,11 @@ public class TankControls : MonoBehaviour {
 
 	public PhysicMaterial wheelMat;
 
+	bool raised;
+
 	/// <summary>
-	/// Setup is delayed 0.1 s after every enable. FixedUpdate already applies steering torque
-	/// during that delay.
+	/// Setup is delayed 0.1 s after every enable; a disable before then cancels it. FixedUpdate
+	/// already applies steering torque during that delay.
 	/// </summary>
 	void OnEnable ()
 	{
@@ -60,10 +62,11 @@ public class TankControls : MonoBehaviour {
 		barRR.position = rrPos.position;
 
 		damage.strength = damageStrength;
-		// raiseMiddle is added on every enable, so re-enabling raises the axles again. The front
-		// axle moves on up, the rear on forward.
+		// raiseMiddle is added on every enable and taken off again in OnDisable. The front axle
+		// moves on up, the rear on forward.
 		frontAxle.targetPosition += Vector3.up*raiseMiddle;
 		rearAxle.targetPosition += Vector3.forward*raiseMiddle;
+		raised = true;
 
 		foreach(Rigidbody r in leftTires)
 		{
@@ -79,8 +82,14 @@ public class TankControls : MonoBehaviour {
 
 	void OnDisable ()
 	{
+		CancelInvoke ("SetUp");
 		rHub.angularXMotion = ConfigurableJointMotion.Limited;
 		lHub.angularXMotion = ConfigurableJointMotion.Limited;
+		if (raised) {
+			frontAxle.targetPosition -= Vector3.up*raiseMiddle;
+			rearAxle.targetPosition -= Vector3.forward*raiseMiddle;
+			raised = false;
+		}
 	}
 
 	void FixedUpdate ()

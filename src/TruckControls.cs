@@ -222,6 +222,11 @@ public class TruckControls : MonoBehaviour
             }
             steering(steeringValue);
         }
+        // A burning truck gets no throttle: the fire code's zero holds over the input above.
+        if (damageScript.amountOfDamage > fireThreshold)
+        {
+            axis1 = 0;
+        }
         // visual part
         foreach (ConfigurableJoint hub in steeringHubs)
         {

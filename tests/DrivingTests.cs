@@ -106,6 +106,7 @@ public class DrivingTests : Game {
 		Assert.True(Controls.fire.activeSelf);
 		Assert.False(Controls.motorSounds.sounds.enabled);
 		Assert.True(Controls.axis1 < 0.2f);
+		Assert.Equal(0, Controls.axis1);  // the throttle held meanwhile is not passed on
 		Damage.amountOfDamage = 10;
 		Wait(0.1f);
 		Assert.False(Controls.damageSmoke.isPlaying);
@@ -133,6 +134,16 @@ public class DrivingTests : Game {
 		Assert.Equal("RC Buggy", Find<GetTruckParts>("Truck").truckStats.name);
 		Assert.Equal(0.3f, Find("Chassis").transform.localScale.x, 3);
 		Assert.Equal(500, Find<Rigidbody>("Truck Frame").mass);
+	}
+
+	[Fact]
+	public void RcCarGivesBackTheCentreOfMassItScaledWhenAnotherTruckIsPicked() {
+		Buy(3);
+		Buy(0);
+		float before = Controls.mainRigidbody.centerOfMass.z;
+		Run("press \"Vehicle Select\" Garage.SelectVehicle -1", "wait 1", "press \"Vehicle Select\" Garage.SelectVehicle 1", "wait 1");
+		// Each of the two GetParts lowers it by lowerCenterOfMass.
+		Assert.Equal(before - 2 * Controls.lowerCenterOfMass, Controls.mainRigidbody.centerOfMass.z, 3);
 	}
 
 	[Fact]
@@ -190,7 +201,9 @@ public class DrivingTests : Game {
 		Assert.Null(Find("Bumper").transform.parent);
 		Assert.True(Find<MeshCollider>("Bumper").enabled);
 		Assert.NotNull(Find<Rigidbody>("Bumper"));
-		Assert.Equal(0.38f, Damage.headLight.color.r, 2);
+		// The hood's farthest dent passes the joint strength too, whatever vertex comes last: it goes with its headlights.
+		Assert.Null(Find("Hood").transform.parent);
+		Assert.Equal(Color.black, Damage.headLight.color);
 		Assert.Equal(3, sound.plays);
 		Assert.Equal(1, sound.volume, 2);
 		Assert.Equal(Find("Cone 1").transform.position, Find("World Sounds").transform.position);
@@ -212,6 +225,21 @@ public class DrivingTests : Game {
 		Assert.Equal(1.5f, wreck.amountOfDamage, 1);
 		Assert.True(wreck.deformMesh.mesh.vertices.Zip(before, (a, b) => (a - b).magnitude).Max() > 0.05f);
 		Assert.True(shake > 0.01f);
+	}
+
+	[Fact]
+	public void Job21_ResetGivesAWreckWithoutHoodOrVertexColoursItsShapeBack() {
+		Buy(0);
+		Run("press \"Mode Select\" ModeSelect.LaunchFreeRoam \"@Mode Select\"");
+		while (GameObject.Find("Wrecked Car") == null) Wait(0.02f);
+		var wreck = Find<ImpactMeshDeformOld>("Wrecked Car");
+		wreck.useSeperateHood = wreck.useVertexShader = false;
+		Wait(1);
+		Vector3[] shape = (Vector3[])wreck.deformMesh.mesh.vertices.Clone();
+		Run("velocity \"Truck Frame\" -1.5 0 0", "wait 2.5");
+		Assert.NotEqual(shape, wreck.deformMesh.mesh.vertices);
+		Run("press \"Wrecked Car\" ImpactMeshDeformOld.Reset");
+		Assert.Equal(shape, wreck.deformMesh.mesh.vertices);
 	}
 
 	[Fact]
