@@ -122,6 +122,7 @@ public class EditVehicle : MonoBehaviour {
         parts.loadTrucks();
         partNumber = currentlyInstalled;
         currentBead = installedBead;
+        bodyPartsChanged = false;
         if (currentImage) {
             currentImage.sprite = buttonBase;
         }
@@ -676,7 +677,7 @@ public class EditVehicle : MonoBehaviour {
 
     /// <summary>
     /// Steps an unbought part preview back to the installed part and puts back the installed
-    /// beadlock, so a purchase in the menu being opened cannot save them with its own.
+    /// beadlock and body parts, so a purchase in the menu being opened cannot save them with its own.
     /// </summary>
     private void DropPreviews() {
         if (partNumber != currentlyInstalled) {
@@ -687,6 +688,12 @@ public class EditVehicle : MonoBehaviour {
             currentBead = installedBead;
             parts.ChangeBeeds();
             beadInstall.gameObject.SetActive(false);
+        }
+        if (bodyPartsChanged) {
+            System.Array.Copy(startParts, parts.upgrades[current].alternateMeshes, startParts.Length);
+            bodyPartsChanged = false;
+            parts.changeBodyParts();
+            bodyPartInstall.gameObject.SetActive(false);
         }
     }
 

@@ -307,16 +307,18 @@ public class GarageTests : Game {
 	}
 
 	[Fact]
-	public void PaintBoughtAfterAnUnboughtTyrePreviewLeavesTheTyre() {
+	public void PaintBoughtAfterAnUnboughtTyreAndBodyPartLeavesThem() {
 		BuyTruck();
 		Menu("Vehicle Edit");
 		Category("Tires");
 		Edit("ChangePart", "3");
+		Edit("EnableBodyKit");
+		Edit("ToggleBodyPart", "0");
 		Edit("EnableColor");
 		Edit("ChangeCarColor");
 		Edit("BuyPaint");
 		Menu("Vehicle Select");
-		Assert.Equal((0, 5000 - 500), (Parts.upgrades[0].tires, Money));
+		Assert.Equal((0, 0, 5000 - 500), (Parts.upgrades[0].tires, Parts.upgrades[0].alternateMeshes[0], Money));
 	}
 
 	[Fact]
