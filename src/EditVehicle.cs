@@ -491,7 +491,7 @@ public class EditVehicle : MonoBehaviour {
     }
 
     private void SetButtons() {
-        int i = 0;
+        int changedParts = 0;
         for (int j = 0; j < kitButtons.Length; j++) {
             if (parts.upgrades[current].alternateMeshes[mapPartsToButtons[j]] == 1) {
                 kitButtons[j].sprite = selectedButton;
@@ -500,14 +500,14 @@ public class EditVehicle : MonoBehaviour {
             }
             // A part toggled twice counts as unchanged, so it costs nothing.
             if (parts.upgrades[current].alternateMeshes[mapPartsToButtons[j]] != startParts[mapPartsToButtons[j]]) {
-                i++;
+                changedParts++;
             }
 
         }
-        partPrice = bodyPartCost * i;
+        partPrice = bodyPartCost * changedParts;
         bodyPartCostText.text = partPrice.ToString();
 
-        if (i > 0) {
+        if (changedParts > 0) {
             // Marks that body parts have changed, so SetPartNumber reloads the trucks.
             bodyPartsChanged = true;
             if (!bodyPartInstall.gameObject.activeSelf) {
