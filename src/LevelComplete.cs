@@ -266,7 +266,7 @@ public class LevelComplete : MonoBehaviour {
 		totalCoinsText.text = coins.ToString();
 
 		yield return new WaitForSecondsRealtime(0.1f);
-		coins = startCoins + Mathf.RoundToInt((float)totalCoins * 0.66f);
+		coins = startCoins + Mathf.RoundToInt(totalCoins * 0.66f);
 		totalCoinsText.text = coins.ToString();
 
 		yield return new WaitForSecondsRealtime(0.1f);
