@@ -246,7 +246,7 @@ public class EndlessMesh : MonoBehaviour
         int index = Random.Range(0, obstacles.Length);
 
 
-        GameObject thisObstacle = Instantiate(obstacles[index], pos, Quaternion.Euler(rot)) as GameObject;
+        GameObject thisObstacle = Instantiate(obstacles[index], pos, Quaternion.Euler(rot));
 
         if(nextMesh == 1)
         {
@@ -266,7 +266,7 @@ public class EndlessMesh : MonoBehaviour
         int index = Random.Range(0, plants.Length);
 
 
-        GameObject thisObstacle = Instantiate(plants[index], pos, Quaternion.Euler(rot)) as GameObject;
+        GameObject thisObstacle = Instantiate(plants[index], pos, Quaternion.Euler(rot));
 
         if (nextMesh == 1)
         {
@@ -286,7 +286,7 @@ public class EndlessMesh : MonoBehaviour
         int index = Random.Range(0, scenery.Length);
 
 
-        GameObject thisScenery = Instantiate(scenery[index], pos, Quaternion.Euler(rot)) as GameObject;
+        GameObject thisScenery = Instantiate(scenery[index], pos, Quaternion.Euler(rot));
 
         if (nextMesh == 1)
         {
