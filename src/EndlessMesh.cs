@@ -266,15 +266,15 @@ public class EndlessMesh : MonoBehaviour
         int index = Random.Range(0, plants.Length);
 
 
-        GameObject thisObstacle = Instantiate(plants[index], pos, Quaternion.Euler(rot));
+        GameObject thisPlant = Instantiate(plants[index], pos, Quaternion.Euler(rot));
 
         if (nextMesh == 1)
         {
-            thisObstacle.transform.parent = objectContainer1.transform;
+            thisPlant.transform.parent = objectContainer1.transform;
         }
         else
         {
-            thisObstacle.transform.parent = objectContainer2.transform;
+            thisPlant.transform.parent = objectContainer2.transform;
         }
     }
         
