@@ -139,7 +139,7 @@ public class ImpactMeshDeformOld : MonoBehaviour {
 						}
 					}
 					//Transform transformed locally
-					Vector3 temp = thisTransform.InverseTransformPoint (contact.point);
+					Vector3 localPoint = thisTransform.InverseTransformPoint (contact.point);
 					//Transform the other ways
 					Vector3 transformedVelocity = thisTransform.InverseTransformDirection (collider.relativeVelocity);		
 
@@ -147,7 +147,7 @@ public class ImpactMeshDeformOld : MonoBehaviour {
 					//Run through every vertex
 					for (int i = 0; i < amountOfVerts; i++) {	
 
-						float distance = Vector3.Distance (temp, meshVerts [i]);
+						float distance = Vector3.Distance (localPoint, meshVerts [i]);
 
 						if (distance <= deformSize) {
 							float distanceMove = distance / deformSize;			
@@ -174,17 +174,17 @@ public class ImpactMeshDeformOld : MonoBehaviour {
 						}
 					}
 					if (useSeperateHood == true) {
-						Vector3 temp1 = hoodMesh.transform.InverseTransformPoint (contact.point);
+						Vector3 hoodPoint = hoodMesh.transform.InverseTransformPoint (contact.point);
 						iTween.RotateTo (hoodMesh.gameObject, iTween.Hash ("x", -Mathf.Abs (moveAmount * transformedVelocity.y), "isLocal", true, "easeType", "easeOutSine", "time", .2f, "OnCompleteTarget", this.gameObject, "OnComplete", "returnHood"));
 
-						float distTotal1 = 0;
+						float farthestX = 0;
 						for (int ii = 0; ii < amountOfHoodVerts; ii++) {						
 
-							float distance = Vector3.Distance (temp1, hoodVerts [ii]);
-							float yDist = Mathf.Abs (temp1.y - hoodVerts [ii].y);
-							float xDist = Mathf.Abs (temp1.x - hoodVerts [ii].x);
-							if (xDist > distTotal1) {
-								distTotal1 = xDist;
+							float distance = Vector3.Distance (hoodPoint, hoodVerts [ii]);
+							float yDist = Mathf.Abs (hoodPoint.y - hoodVerts [ii].y);
+							float xDist = Mathf.Abs (hoodPoint.x - hoodVerts [ii].x);
+							if (xDist > farthestX) {
+								farthestX = xDist;
 							} 
 
 							float m = 0;
@@ -211,7 +211,7 @@ public class ImpactMeshDeformOld : MonoBehaviour {
 								hoodVerts [ii] = new Vector3 (hoodVerts [ii].x, hoodVerts [ii].y, hoodVerts [ii].z + Mathf.Abs (hoodMoveUpAmount * transformedVelocity.y * m));
 							}
 						}
-						farthestHoodX = distTotal1;
+						farthestHoodX = farthestX;
 					}
 				}
 				deformMesh.mesh.vertices = meshVerts;
