@@ -61,10 +61,10 @@ public class PurchaseVehicle : MonoBehaviour {
 		for(int i = 0;i < vehicleOrder.Length;i++){
 			int price = 1000000000;
 			for(int j = 0;j < vehicleOrder.Length;j++){
-				TruckStats temp = trucks.Bodies[j].GetComponent<TruckStats>();
-				if(temp.price < price && temp.price > lastPrice){
+				TruckStats stats = trucks.Bodies[j].GetComponent<TruckStats>();
+				if(stats.price < price && stats.price > lastPrice){
 					vehicleOrder[i] = j;
-					price = temp.price;
+					price = stats.price;
 				}
 			}
 			lastPrice = price;
@@ -112,8 +112,7 @@ public class PurchaseVehicle : MonoBehaviour {
 		dealerVehicle = trucks.upgrades.Count;
 		trucks.upgrades.Add(new TruckUpgrades());
 		truckBase.SetActive(true);
-		int temp = trucks.upgrades[dealerVehicle].vehicleType;
-		SetInfo(temp);
+		SetInfo(trucks.upgrades[dealerVehicle].vehicleType);
 		trucks.selectTruck = dealerVehicle;
 		trucks.dealer = true;
 		trucks.GetParts();
