@@ -60,8 +60,8 @@ public class GenerateLeaderboard : MonoBehaviour
             if (PlayerPrefs.GetFloat(levelName + "Time") != 0 && PlayerPrefs.GetFloat(levelName + "Time") != PlayerPrefs.GetFloat(levelName + "Uploaded Time"))
             {
                 print("Uploading Score");
-                string user = ((PlayerPrefs.GetString("UserName")));
-                string truck = ((PlayerPrefs.GetString(levelName + "Truck")));
+                string user = PlayerPrefs.GetString("UserName");
+                string truck = PlayerPrefs.GetString(levelName + "Truck");
                 float time = PlayerPrefs.GetFloat(levelName + "Time");
                 upload = StartCoroutine(onlineScores.UploadScore(user, levelName, time, truck));
                 waitForScore = true;
@@ -76,8 +76,8 @@ public class GenerateLeaderboard : MonoBehaviour
             if (PlayerPrefs.GetInt("MoabEndlessScore") != 0 && PlayerPrefs.GetInt("MoabEndlessScore") != PlayerPrefs.GetFloat("MoabEndlessUploaded Time"))
             {
                 print("Uploading Score");
-                string user = ((PlayerPrefs.GetString("UserName")));
-                string truck = ((PlayerPrefs.GetString("MoabEndlessTruck")));
+                string user = PlayerPrefs.GetString("UserName");
+                string truck = PlayerPrefs.GetString("MoabEndlessTruck");
                 float time = PlayerPrefs.GetInt("MoabEndlessScore");
                 upload = StartCoroutine(onlineScores.UploadScore(user, levelName, time, truck));
                 waitForScore = true;
