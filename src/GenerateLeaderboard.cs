@@ -220,15 +220,15 @@ public class GenerateLeaderboard : MonoBehaviour
             tile.transform.localPosition = currentTilePosition;
             tile.SetActive(true);
 
-            Text text = null;
+            Text number = null;
             foreach (Text t in tile.GetComponentsInChildren<Text>())
             {
                 if (t.name == "Number")
                 {
-                    text = t;
+                    number = t;
                 }
             }
-            text.text = (i + 1) + ".";
+            number.text = (i + 1) + ".";
 
             Text user = null;
             foreach (Text t in tile.GetComponentsInChildren<Text>())
@@ -282,9 +282,9 @@ public class GenerateLeaderboard : MonoBehaviour
     /// </summary>
     private void ClearBoard()
     {
-        foreach (GameObject i in tiles)
+        foreach (GameObject tile in tiles)
         {
-            Destroy(i);
+            Destroy(tile);
         }
         tiles = new List<GameObject>();
         loadingGraphic.SetActive(true);
@@ -304,9 +304,9 @@ public class GenerateLeaderboard : MonoBehaviour
 
     private void ClearJustBoard()
     {
-        foreach (GameObject i in tiles)
+        foreach (GameObject tile in tiles)
         {
-            Destroy(i);
+            Destroy(tile);
         }
         tiles = new List<GameObject>();
         loadingGraphic.SetActive(true);
