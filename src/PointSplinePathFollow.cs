@@ -26,12 +26,12 @@ public class PointSplinePathFollow : MonoBehaviour
     }
     void Update()
     {
-        // On the last segment num is the segment's index plus one, so 1+currentSet-num becomes 0
+        // On the last segment wrapOffset is the segment's index plus one, so 1+currentSet-wrapOffset becomes 0
         // and the path loops back to the first point.
-        int num = 0;
+        int wrapOffset = 0;
         if (currentSet == points.Length - 1)
         {
-            num = currentSet + 1;
+            wrapOffset = currentSet + 1;
         }
 
         //when the user clicks in the mouse on the target
@@ -58,7 +58,7 @@ public class PointSplinePathFollow : MonoBehaviour
             //if the mouse is moving up and right, move towards the next point
             if(moveAmount > 0)
             {
-                targetPosition = Vector3.MoveTowards(targetPosition, points[1+currentSet-num].position, moveAmount);
+                targetPosition = Vector3.MoveTowards(targetPosition, points[1+currentSet-wrapOffset].position, moveAmount);
             } else
             //if the mouse is moving down and left, move towards the current point
             {
@@ -67,7 +67,7 @@ public class PointSplinePathFollow : MonoBehaviour
                 targetPosition = Vector3.MoveTowards(targetPosition, points[currentSet].position, - moveAmount);
             }
             //update the current set if the position point was reached
-            if (targetPosition == points[1+ currentSet - num].position)
+            if (targetPosition == points[1+ currentSet - wrapOffset].position)
             {                
                 currentSet++;
             }
