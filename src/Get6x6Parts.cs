@@ -42,24 +42,20 @@ public class Get6x6Parts : MonoBehaviour {
 		rightTire.transform.localEulerAngles = Vector3.zero;
 		leftTire.transform.localEulerAngles = Vector3.zero;
 		runningGear.gameObject.SetActive(true);
-		MeshFilter[] filters = shockTops;
-		foreach (MeshFilter meshFilter in filters) {
+		foreach (MeshFilter meshFilter in shockTops) {
 			meshFilter.mesh = partsScript.shockTopMeshes[suspensionLevel];
 		}
-		MeshFilter[] bottomFilters = shockBottoms;
-		foreach (MeshFilter bottomFilter in bottomFilters) {
+		foreach (MeshFilter bottomFilter in shockBottoms) {
 			bottomFilter.mesh = partsScript.shockBottomMeshes[suspensionLevel];
 		}
-		SkinnedMeshRenderer[] springs = Springs;
-		foreach (SkinnedMeshRenderer skinnedMeshRenderer in springs) {
+		foreach (SkinnedMeshRenderer skinnedMeshRenderer in Springs) {
 			skinnedMeshRenderer.sharedMesh = partsScript.springMeshes[suspensionLevel];
 		}
 		rightTire.GetComponent<MeshFilter>().mesh = partsScript.tireMeshes[tireLevel];
 		rightTire.GetComponent<MeshCollider>().sharedMesh = partsScript.tireColliders[tireLevel];
 		leftTire.GetComponent<MeshFilter>().mesh = partsScript.leftTireMeshes[tireLevel];
 		leftTire.GetComponent<MeshCollider>().sharedMesh = partsScript.tireColliders[tireLevel];
-		filters = rims;
-		foreach (MeshFilter rimFilter in filters) {
+		foreach (MeshFilter rimFilter in rims) {
 			rimFilter.mesh = partsScript.rimMeshes[rimLevel];
 		}
 	}
@@ -69,10 +65,9 @@ public class Get6x6Parts : MonoBehaviour {
 	/// </summary>
 	public void changeRims() {
 		int selectTruck = partsScript.selectTruck;
-		int rims = partsScript.upgrades[selectTruck].rims;
-		MeshFilter[] filters = this.rims;
-		foreach (MeshFilter meshFilter in filters) {
-			meshFilter.mesh = partsScript.rimMeshes[rims];
+		int rimLevel = partsScript.upgrades[selectTruck].rims;
+		foreach (MeshFilter meshFilter in rims) {
+			meshFilter.mesh = partsScript.rimMeshes[rimLevel];
 		}
 	}
 }
