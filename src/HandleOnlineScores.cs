@@ -36,10 +36,10 @@ public class HandleOnlineScores : MonoBehaviour {
 		form.AddField ("Truck", Truck);
 
 		string url = "http://scores.example/TruckTrials2_5/SubmitScore.php";
-		WWW test = new WWW (url, form);
-		yield return test;
-		if (test.error != null) {
-			print (test.error);
+		WWW upload = new WWW (url, form);
+		yield return upload;
+		if (upload.error != null) {
+			print (upload.error);
 			print (PlayerPrefs.GetString ("FailedUpload" + Level));
 			scoreSuccess = false;
 		} else {
