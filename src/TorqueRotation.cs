@@ -13,8 +13,8 @@ public class TorqueRotation : MonoBehaviour {
 
 	void Update ()
 	{
-		float c = target.rotation.eulerAngles.y;
-		float diff = c - wantedRot;
+		float currentRot = target.rotation.eulerAngles.y;
+		float diff = currentRot - wantedRot;
 		print(diff);
 		// Applies constant torque every frame; the computed difference is only printed.
 		target.AddTorque(Vector3.up*force);
