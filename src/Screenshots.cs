@@ -12,9 +12,9 @@ public class Screenshots : MonoBehaviour {
 		{
 			// The counter lives in PlayerPrefs, so file numbers keep rising across sessions; it
 			// reads 0 when unset.
-			int c = PlayerPrefs.GetInt("ScreenShot");
-			ScreenCapture.CaptureScreenshot(filePath+"\\Screenshot"+c+".png", supersize);
-			PlayerPrefs.SetInt("ScreenShot", c+1);
+			int shotNumber = PlayerPrefs.GetInt("ScreenShot");
+			ScreenCapture.CaptureScreenshot(filePath+"\\Screenshot"+shotNumber+".png", supersize);
+			PlayerPrefs.SetInt("ScreenShot", shotNumber+1);
 		}
 	}
 
