@@ -22,8 +22,8 @@ public class ScreenshotCam : MonoBehaviour {
 	}
 	void OnEnable(){
 		// Centers the orbit on the shadow projector's ground position, keeping target height.
-		Vector3 temp = GameObject.Find("Blob Shadow Projector").transform.position;
-		target.position = new Vector3(temp.x,target.position.y,temp.z);
+		Vector3 shadowPos = GameObject.Find("Blob Shadow Projector").transform.position;
+		target.position = new Vector3(shadowPos.x,target.position.y,shadowPos.z);
 	}
 	void Update () {
 		if (Input.GetMouseButtonDown (0)) {
