@@ -14,10 +14,10 @@ public class customLook : MonoBehaviour {
 
 		// This is the angle in degrees between the two positions as vectors from the world origin,
 		// not a distance.
-		float distance = Vector3.Angle(transform.position, target.position);
+		float angle = Vector3.Angle(transform.position, target.position);
 
 		// Each rotation axis is that angle scaled by the matching chooseLook component.
-		transform.localEulerAngles = new Vector3 (chooseLook.x * distance, chooseLook.y * distance, chooseLook.z * distance);
+		transform.localEulerAngles = new Vector3 (chooseLook.x * angle, chooseLook.y * angle, chooseLook.z * angle);
 	
 	}
 }
