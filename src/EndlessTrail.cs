@@ -47,7 +47,7 @@ public class EndlessTrail : MonoBehaviour
 
 		int index = Random.Range(0, trailGroups[currentGroup].trailPieces.Length);
 
-		GameObject spawnedTrail = Instantiate(trailGroups[currentGroup].trailPieces[index], spawnLocation, Quaternion.Euler(spawnRotation), transform) as GameObject;
+		GameObject spawnedTrail = Instantiate(trailGroups[currentGroup].trailPieces[index], spawnLocation, Quaternion.Euler(spawnRotation), transform);
 
 		// Child 0 of every piece marks its exit, where the next piece is placed with that
 		// rotation.

@@ -11,7 +11,7 @@ public class Grid : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < gridZ; i++) {
 			for (int j = 0; j < gridX; j++) {
-				GameObject clone = (GameObject)Instantiate(cube, new Vector3(startPos.x + j*gridSpacing, startPos.y, startPos.z + i*gridSpacing), Quaternion.identity);
+				GameObject clone = Instantiate(cube, new Vector3(startPos.x + j*gridSpacing, startPos.y, startPos.z + i*gridSpacing), Quaternion.identity);
 				clone.transform.parent = transform;
 			}
 		}
