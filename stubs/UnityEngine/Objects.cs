@@ -41,12 +41,6 @@ namespace UnityEngine {
 
 		public static T FindObjectOfType<T>() where T : Object => EngineHost.ActiveComponents<T>().FirstOrDefault();
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Copy(original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object {
-			T copy = (T)Copy(original);
-			TransformOf(copy).SetParent(parent, false);
-			return copy;
-		}
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
 			T copy = (T)Copy(original);
 			Transform t = TransformOf(copy);
@@ -127,7 +121,6 @@ namespace UnityEngine {
 		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform))) {
 			foreach (Type t in components.Where(t => t != typeof(RectTransform))) AddComponent(t);
@@ -140,7 +133,6 @@ namespace UnityEngine {
 			EngineHost.objects.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public bool activeSelf { get { return activeSelf_; } set { activeSelf_ = value; } }
 		public bool activeInHierarchy {
 			get {
@@ -173,8 +165,6 @@ namespace UnityEngine {
 			foreach (Transform child in transform.children.ToArray())
 				foreach (GameObject g in child.gameObject.Hierarchy()) yield return g;
 		}
-
-		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type) {
@@ -240,14 +230,7 @@ namespace UnityEngine {
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public bool CompareTag(string t) => owner.tag == t;
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public Component GetComponent(Type type) => owner.GetComponent(type);
-		public T[] GetComponents<T>() => owner.GetComponents<T>();
-		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-		public void SendMessage(string methodName) => owner.SendMessage(methodName, null);
-		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component {
@@ -275,7 +258,6 @@ namespace UnityEngine {
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
-		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 		public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
 	}
