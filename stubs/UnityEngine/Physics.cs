@@ -83,7 +83,6 @@ namespace UnityEngine {
 		public ContactPoint[] contacts;
 		public Rigidbody rigidbody => collider.attachedRigidbody;
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public enum ConfigurableJointMotion { Locked, Limited, Free }
@@ -180,7 +179,6 @@ namespace UnityEngine {
 			}
 			return hit.collider != null;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) => Raycast(origin, direction, out hit, maxDistance, ~4);
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray.origin, ray.direction, out hit, maxDistance, ~4);
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) => Linecast(start, end, out RaycastHit _, layerMask);
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) =>

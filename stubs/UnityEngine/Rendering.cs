@@ -216,9 +216,7 @@ namespace UnityEngine {
 		// How many times a sound was started, since nothing is heard.
 		public int plays { get; private set; }
 		public void Play() { isPlaying = true; plays++; time = 0; }
-		public void Stop() => isPlaying = false;
 		public void PlayOneShot(AudioClip c) => plays++;
-		public void PlayOneShot(AudioClip c, float volumeScale) => plays++;
 	}
 
 	public static class AudioListener {
