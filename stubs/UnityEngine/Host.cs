@@ -130,7 +130,6 @@ namespace UnityEngine {
 			inFixedUpdate = true;
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f) {
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Phase("FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 			}
@@ -236,9 +235,8 @@ namespace UnityEngine {
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float unscaledDeltaTime => EngineHost.FrameTime;
 		public static float deltaTime => EngineHost.inFixedUpdate ? fixedDeltaTime * timeScale : dt;
-		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; private set; }
-		internal static void Reset() { dt = 0; timeScale = 1; fixedDeltaTime = 0.02f; time = 0; unscaledTime = 0; fixedTime = 0; frameCount = 0; }
+		internal static void Reset() { dt = 0; timeScale = 1; fixedDeltaTime = 0.02f; time = 0; unscaledTime = 0; frameCount = 0; }
 		internal static void Advance() {
 			frameCount++;
 			dt = EngineHost.FrameTime * timeScale;
