@@ -117,7 +117,7 @@ public static class EndlessScene {
 		LevelScene.Leaderboard(canvas);
 	}
 
-	// What both driving scenes hold: the truck, the race camera behind its frame (kept out of the layers of
+	// What the driving scenes hold: the truck, the race camera behind its frame (kept out of the layers of
 	// cameraMask), and the canvas with the menu transitions and the driving controls with the gear lever.
 	// Returns the camera, whose target is the truck's frame.
 	internal static CameraFollowCollision Drive(string controlsName, int cameraMask, out MainMenuHandler menus, out Image controls) {
