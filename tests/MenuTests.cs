@@ -169,7 +169,4 @@ public class MenuTests : Game {
 	}
 
 	bool Card(int i) => Find("Tutorial Card " + i).activeSelf && Find<Image>("Tutorial Card " + i).fillAmount > 0.999f;
-
-
-
 }

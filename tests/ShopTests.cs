@@ -147,8 +147,4 @@ public class ShopTests : Game {
 	}
 
 	static void EnterCode(string code) => Run("press \"Username Input\" InputField.set_text " + code, "press \"Enter Username\" CoinCode.CheckCode");
-
-
-
-
 }
