@@ -139,7 +139,7 @@ public class ImpactMeshDeform : MonoBehaviour {
 
             if (meshes[m].ready && !meshes[m].seperated) {
                 bool sep = false;                   //Has this mesh been seperated
-                float maxZDist = 0;                 //The farthest distance of a vertex, this is used for the joint breaking force
+                float maxDist = 0;                 //The farthest distance of a vertex, this is used for the joint breaking force
                 for (int v = 0; v < meshes[m].amountOfVerts; v++) {
 
                     //Bending stuff only, this moves a mesh in the direction that was selected in teh inspector.
@@ -165,10 +165,10 @@ public class ImpactMeshDeform : MonoBehaviour {
                         // With strength -0.4 and a vertex halfway out, strEffected is -0.4 + 0.2 =
                         // -0.2.
                         float strEffected = this.strength - (this.strength * distanceInverse);
-                        // maxZDist keeps the largest absolute distance, whatever the sign of
+                        // maxDist keeps the largest absolute distance, whatever the sign of
                         // strength.
-                        if (Mathf.Abs(strEffected * deformVert.magnitude) > maxZDist) {         //Set the max collision event distance for breaking joints
-                            maxZDist = Mathf.Abs(strEffected * deformVert.magnitude);
+                        if (Mathf.Abs(strEffected * deformVert.magnitude) > maxDist) {         //Set the max collision event distance for breaking joints
+                            maxDist = Mathf.Abs(strEffected * deformVert.magnitude);
                         }
                         //Set the vertex to the new deformation location
                         float newX = meshes[m].meshVerts[v].x - deformVert.x * strEffected;
@@ -195,7 +195,7 @@ public class ImpactMeshDeform : MonoBehaviour {
                 }
 
                 //Seperate if this has a joint that is the correct strenght for seperation, this will seperate the mesh from the truck body, but have the two seperate mesh colliders
-                if (!meshes[m].seperated && meshes[m].joint && Mathf.Abs(maxZDist) > jointSepStrength) {
+                if (!meshes[m].seperated && meshes[m].joint && Mathf.Abs(maxDist) > jointSepStrength) {
                     meshes[m].Seperate();
                     sep = true;
                     if (meshes[m].hasLights) {
